@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/**
+ * PS4用のセーブを管理するクラス
+ **/ 
+public class PS4SaveManager : MonoBehaviour {
+}

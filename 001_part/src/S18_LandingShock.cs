@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class S18_LandingShock : S_ShockWaveBase
+{
+	// パブリック -----------------------------
+	private static Object waveObjectL;
+	private static Object waveObjectR;
+	private static Object hitWallObjectL;
+	private static Object hitWallObjectR;
+	
+	public float Speed = 30.0f;		// 衝撃波の速度
+	
+	//========================================
+	// 初期化
+	//========================================
+	public static Object Initialize()
+	{
+		if(!waveObjectL) {
+			waveObjectL = Resources.Load("Prefabs/Effects/F_A_Last_Punch_Impact_L");
+		}
+		
+		if(!waveObjectR) {
+			waveObjectR = Resources.Load("Prefabs/Effects/F_A_Last_Punch_Impact_R");
+		}
+
+		if(!hitWallObjectL) {
+			hitWallObjectL = Resources.Load("Prefabs/Effects/F_A_Boss03_Impact_L_Wall");
+		}
+		
+		if(!hitWallObjectR) {
+			hitWallObjectR = Resources.Load("Prefabs/Effects/F_A_Boss03_Impact_R_Wall");
+		}
+		
+		return Resources.Load("Prefabs/Enemy/S18_LandingShock");
+	}
+	//========================================
+	// Start
+	//========================================
+	void Start()
+	{
+		Initialize();
+
+		// 方向チェックのために、衝撃波初期化前に判断しておく。
+		bool dir	= this.initializeVelocity.x < 0;
+		
+		// A leftward wave uses the L effects; zero or positive x uses the R effects.
+		InitializeShockWaveBase(dir ? waveObjectL : waveObjectR, dir ? hitWallObjectL : hitWallObjectR, Speed);
+	}
+}
