@@ -62,7 +62,7 @@ public class Bomb : GfMonoBehaviour
 	{
 		transform.FindChild("fire").renderer.enabled = true;
 		waitTimer = COLLISION_WAIT_TIME;
-		MainMenu.SetLayer(this.gameObject, (int)MainMenu.NORMAL_LAYER.ENEMY);
+		MainMenu.SetLayer(this.gameObject, (int)CharacterBase.LAYER.ENEMY);
 	}
 
 	// Update is called once per frame

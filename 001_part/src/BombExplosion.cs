@@ -20,7 +20,7 @@ public class BombExplosion : GfMonoBehaviour
 		((SphereCollider)collider).radius = COLLIDE_START_RADIUS;
 		waitTime = COLLIDE_TIME;
 		SoundControl.PlaySE(SoundControl.SE_ID.explosion);
-		MainMenu.SetLayer(this.gameObject, (int)MainMenu.NORMAL_LAYER.ENEMY);
+		MainMenu.SetLayer(this.gameObject, (int)CharacterBase.LAYER.ENEMY);
 	}
 	
 	// Update is called once per frame

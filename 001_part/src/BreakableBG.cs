@@ -46,7 +46,7 @@ public class BreakableBG : GfMonoBehaviour
 	void Awake()
 	{
 		AddAudioSource();
-		MainMenu.SetLayer(this.gameObject, (int)MainMenu.NORMAL_LAYER.OBSTACLE);
+		MainMenu.SetLayer(this.gameObject, (int)CharacterBase.LAYER.TERRAIN);
 	}
 
 	// Update is called once per frame

@@ -2213,6 +2213,13 @@ public partial class CharacterBase : AnimeBase {
 	}
 
 	/// <summary>
+	/// 次のコマンド要求を取り消す
+	/// Drops any pending next table, so the current animation is not followed by one.
+	/// </summary>
+	protected void SetNextTable() {
+		SetNextTable(Command.TABLE.DUMMY,false);
+	}
+	/// <summary>
 	/// 次にするコマンド要求
 	/// </summary>
 	/// <param name="tbl">Tbl.</param>
@@ -3671,6 +3678,50 @@ public partial class CharacterBase : AnimeBase {
 		PrintCollision("aft v:"+v2x+","+v2y);
 		return(new Vector3(v2x,v2y));
 	}
+	/// <summary>
+	/// 反射の準備（タイヤ判定）
+	/// Gives the velocity, contact point and normal of the rebound to come. After a spring
+	/// (REBOUND_BY_TIRE with a target in reboundTarget), v is the fall reflected off the spring
+	/// when it rebounds at incidence, else straight up, and its y is raised to the spring's
+	/// TIRE_REBOUND_VELOCITY_Y; is_tire is set and a dash jump turns into a roll. Otherwise v is
+	/// the velocity before the hit. Returns true only when a flipper has already sent the body off.
+	/// </summary>
+	protected bool SetReboundTire(out Vector3 v,out Vector3 point,out Vector3 normal,ref bool is_tire,ref bool is_dash_jump_reset) {
+		point = hittingPoint;
+		normal = (hittingNormal == Vector3.zero)?Vector3.up:hittingNormal.normalized;
+		v = virtualVelocity;
+		if(CheckStatusFlag(STATUS_FLAG.REBOUND_BY_FLIPPER)) {
+			return(true);
+		}
+		SpringObjectBase sob = reboundTarget[0];
+		if(CheckStatusFlag(STATUS_FLAG.REBOUND_BY_TIRE) && sob) {
+			if(point == Vector3.zero) {
+				point = transform.position;
+			}
+			v = sob.incidentRebound?SetReboundVelocityTire(virtualVelocity,normal):new Vector3(virtualVelocity.x,0.0f);
+			if(v.y < sob.TIRE_REBOUND_VELOCITY_Y) {
+				v.y = sob.TIRE_REBOUND_VELOCITY_Y;
+			}
+			sob.SetElastic();
+			is_tire = true;
+			is_dash_jump_reset = isTrumbo() && isDashJump();
+		}
+		return(false);
+	}
+	/// <summary>
+	/// 壁反射
+	/// Reflects v off normal. Off a wall (neither ground nor ceiling) the speed is cut to
+	/// REBOUND_COE, or CONTINUOUS_REBOUND_COE after an earlier rebound, and true is returned: the
+	/// body keeps its animation. Off a floor or ceiling v is only reflected and false is returned.
+	/// </summary>
+	bool Rebound(ref Vector3 v,ref Vector3 point,ref Vector3 normal) {
+		v = SetReboundVelocity(v,normal);
+		if(isGroundNormal(normal) || isCeilingNormal(normal)) {
+			return(false);
+		}
+		v *= (0 < reboundCount)?CONTINUOUS_REBOUND_COE:REBOUND_COE;
+		return(true);
+	}
 	bool isRollEnd(Vector3 contact_normal) {
 		bool is_on_ground = false;
 		if(isRolling()) {
@@ -4495,6 +4546,9 @@ public partial class CharacterBase {
 		CHANGEABLE = 1 << 9,
 		WALK = 1 << 10,
 		DODGE = 1 << 11,
+		PUSH_OBJECT = 1 << 12,
+		MASFUNI = 1 << 13,
+		INVINCIBLE = 1 << 14,
 
 		MOVING = RUN|WALK,
 		DAMAGING = DAMAGE|DOWN,
@@ -4631,6 +4685,8 @@ public partial class CharacterBase {
 		FRONT = 1 << 0,
 		BACK = 1 << 1,
 		UP = 1 << 2,
+		STEP5 = 1 << 3,
+		ALL_BUT_TOP = FRONT|BACK,
 	} ;
 	protected enum RUN_TYPE {
 		NONE = 0,
@@ -4672,9 +4728,33 @@ public partial class CharacterBase {
 		FLASH_DAMAGE = 1 << 23,
 		REBOUND_FLAGS = REQUEST_REBOUND|REBOUND_BY_FLIPPER|REBOUND_BY_CHARACTER|REBOUND_BY_TIRE,
 		REBOUND_CLEAR_FLAGS = FALL|GROUND|REQUEST_REBOUND|ZERO_GRAVITY|DIVE|SWING_JUMP|REQUEST_ON_GROUND|REQUEST_ROLL_THROUGH,
+		CAN_NEXT_JUMP = 1 << 18,
+		IGNORE_BAD_HIT = 1 << 24,
 		STUN = 1 << 25,
 		UPPERCUT = 1 << 26,
 		REQUEST_ROLL_THROUGH = 1 << 27,
+		KEEP_BUTTSTOMP = 1 << 28,
+		LEVER_LOCK = 1 << 29,
+		POP_OUT = 1 << 30,
+		STEADY = 1 << 31,
+	} ;
+	/// <summary>
+	/// Layer numbers of the scene objects. 8, 13 and 16 are the ground layers of the ray masks
+	/// (MainMenu.RAY_TERRAIN_MASK); 11 holds enemies and 20 dead ones (EnemyBase.ENEMY_THROUGH_LAYER).
+	/// </summary>
+	public enum LAYER {
+		DEFAULT = 0,
+		TERRAIN = 8,
+		PLAYER = 10,
+		ENEMY = 11,
+		ENEMY_ATTACK = 12,
+		BOX = 13,
+		DEBRIS = 14,
+		KARIUDO = 16,
+		PLAYER_ATTACK = 17,
+		NONHIT_ENEMY_ATTACK = 18,
+		GIMMICK_ITEM = 19,
+		CHARACTER = 21,
 	} ;
 	
 	#region command module
@@ -4707,6 +4787,8 @@ public partial class CharacterBase {
 			DOWN,
 			DEAD,
 			COMMON_MAX,
+			/// <summary>Boss entry wait; BOSS_ORDER and the bosses' own orders follow it.</summary>
+			BOSS_ENTRY_WAIT = 22,
 		} ;
 		public enum CHECK_TYPE : sbyte {
 			RETURN = -1,
@@ -4769,7 +4851,16 @@ public partial class CharacterBase {
 			ROLL,	// 移動中回避
 			RUN_STOP,
 			ATTACK_SHIFT,
-			COMMON_MAX
+			COMMON_MAX,
+			// Character-specific tables from here share values: each character reads them from its
+			// own row of CommandTable.characteristicCommandToAnimeTable.
+			BOSS_ENTRY_WAIT = COMMON_MAX,
+			BOSS_APPEAR,
+			/// <summary>P06's four defeat camera shots, after BOSS_LAST_TABLE (45-48) in its row.</summary>
+			BOSS_LAST_CAMERA_02 = 49,
+			/// <summary>The mecha's death fall, after MECH_TABLE (43-54) in its row.</summary>
+			DEAD_FALL_ANIME = 55,
+			DEAD_FALL_LOOP_ANIME,
 		} ;
 		public enum FLAG : byte {
 			DUMMY = 0,
@@ -4777,6 +4868,7 @@ public partial class CharacterBase {
 			SET_OPTIONAL_ANIME_OFF = 1 << 1,
 			NOT_CLEAR_ACTION_STEP = 1 << 2,
 			LOOP = 1 << 3,
+			NOT_CLEAR_COMMAND = 1 << 4,
 		} ;
 		private ORDER _order;
 		private TABLE table;

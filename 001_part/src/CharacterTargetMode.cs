@@ -44,7 +44,7 @@ public class CharacterTargetMode : CameraModeBase {
 		float cameraZ = character.transform.position.x;
 		
 		// 高速ジャンプでカメラが飛び跳れるので
-		if ( 30f < character.rigidbody.velocity.y || character.CheckStatusFlag( CharacterBase.STATUS_FLAG.ATTACK_FLAG_25 ) ) {
+		if ( 30f < character.rigidbody.velocity.y || character.CheckStatusFlag( CharacterBase.STATUS_FLAG.STUN ) ) {
 			hiJumping = true;
 		}
 		if ( hiJumping && !character.isInTheAir() ) {
@@ -127,7 +127,7 @@ public class CharacterTargetMode : CameraModeBase {
 		// Look-ahead distance from the 45 unit depth and the default fov; it is flipped when
 		// facing right.
 		float ret = -Mathf.Abs(zOffset) / Mathf.Tan( Mathf.PI/2f - gcc.defaultCharactorTargetFovy );
-		if( cb.BodyDirection == CharacterBase.DIRECTION.FORCE_TO_RIGHT )
+		if( cb.BodyDirection == CharacterBase.BODY_DIR.NORMAL )
 			ret = -ret;
 		
 		// イベントの横スクロールモードが有効か、リザルトモード中は移動しない

@@ -125,7 +125,7 @@ public class ControlRoom : UIManagerBase {
             SetClearMainGameMode();
             FadeControl.WipeIn(FadeControl.WIPE_TYPE.PEANUT);
         }
-        else if ( globalData.headquaterMode == GlobalData.HqMode.StageSelect) {
+        else if ( globalData.headquaterMode == GlobalData.HqMode.StageSelectMode) {
             SetStageSelectMode();
             FadeControl.WipeIn(FadeControl.WIPE_TYPE.PEANUT);
         }

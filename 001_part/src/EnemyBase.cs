@@ -806,7 +806,7 @@ public class EnemyBase : CharacterBase
 	
 	//---------------------------------------
 	// 最大までインターバルカウントは加算しては駄目だよ
-	protected bool setAttackAI(bool isPlayerFront, float dist)
+	protected bool setAttackAI(bool isPlayerFront = true, float dist = 0.0f)
 	{
 		bool ret = false;
 		// True once the cooldown has reached zero or gone below.
@@ -1091,7 +1091,7 @@ public class EnemyBase : CharacterBase
 		{
 			if (isJumping())
 			{
-				if(!CheckStatusFlag(STATUS_FLAG.AERIAL | STATUS_FLAG.CAN_NEXT_JUMP))
+				if(!CheckStatusFlag(STATUS_FLAG.AIR | STATUS_FLAG.CAN_NEXT_JUMP))
 				{
 					ActionStep = ACTION_STEP.JUMP_AIR_ATTACK_START;
 					SetForceCommandTable (Command.ORDER.JUMP, Command.TABLE.JUMP_ATTACK_START, Command.FLAG.NOT_CLEAR_ACTION_STEP);			
@@ -1131,11 +1131,11 @@ public class EnemyBase : CharacterBase
 		if (check_type != Command.CHECK_TYPE.DOWN)
 		{
 			ret = CheckNormalCommand(on);
-			if (ret == Command.RETURN.DEACTIVATE)
+			if (ret == Command.RETURN.INVALID)
 			{
 				return false;
 			}
-			else if (ret == Command.RETURN.DEACTIVATE)
+			else if (ret == Command.RETURN.INVALID)
 			{
 				return false;
 			}
@@ -1156,7 +1156,7 @@ public class EnemyBase : CharacterBase
 		}
 		
 		// 最後にコマンドをセットしていくよ
-		if (forceCommand.order != Command.ORDER.NONE)
+		if (forceCommand.order != Command.ORDER.DUMMY)
 		{
 			forceCommand.Clone(ref requestCommand);
 			forceCommand.Clear();
@@ -1287,7 +1287,7 @@ public class EnemyBase : CharacterBase
 				ResetRotation ();
 				SetVelocity (Vector3.zero);
 				actionStep = ACTION_STEP.JUMP_UPPER_INIT;
-				SetAnimeByTable (Command.TABLE.DOWN_PRESSED);
+				SetAnimeByTable (Command.TABLE.DOWN_LAND);
 				col = currentCollider as BoxCollider;
 				if (col != null)
 				{
@@ -1506,7 +1506,7 @@ public class EnemyBase : CharacterBase
 			if (isAnimeEnd ())
 			{
 				SetVelocity(Vector3.zero);
-				SetAnimeByTable(Command.TABLE.STUN_DRAG);
+				SetAnimeByTable(Command.TABLE.STUN_LOOP);
 				
 				// スタンした時点で、即死させる？
 				if (isStunAfterDead)
@@ -1526,9 +1526,9 @@ public class EnemyBase : CharacterBase
 			if (isAnimeEnd())
 			{
 				// ループ回数
-				if (isEndlessStunEnemy || ((--stunLoopCount) > 0 || CommandTable.commandToAnimeTable[(byte)characterId][(int)(Command.TABLE.STUN_DRAG)] == string.Empty))
+				if (isEndlessStunEnemy || ((--stunLoopCount) > 0 || CommandTable.commandToAnimeTable[(byte)characterId][(int)(Command.TABLE.STUN_LOOP)] == string.Empty))
 				{
-					SetAnimeByTable (Command.TABLE.STUN_DRAG);
+					SetAnimeByTable (Command.TABLE.STUN_LOOP);
 				}
 				else
 				{
@@ -1554,7 +1554,7 @@ public class EnemyBase : CharacterBase
 			else if(isAnimeEnd())
 			{
 				// 落下中のアニメ
-				SetAnimeByTable (Command.TABLE.STUN_DRAG);
+				SetAnimeByTable (Command.TABLE.STUN_LOOP);
 			}
 			break;
 		case ACTION_STEP.JUMP_KNOCKBACK_INIT:
@@ -1766,7 +1766,7 @@ public class EnemyBase : CharacterBase
 	// 位置調整フラグ関連
 	protected void PositionControlAir()
 	{
-		if (CheckOn())
+		if (CheckOn(0.0f))
 		{
 			// 地面
 			hitGroundY = hitChecker.point.y;
@@ -1887,7 +1887,7 @@ public class EnemyBase : CharacterBase
 		bool clifEdgeFlag = CheckClifEdge(attacker);
 		// Only player (Trumbo) attacks that are attacking, jumping, at a cliff edge, or striking a
 		// guarding enemy are handled. Seed troopers and same-side hits are ignored.
-		if (attacker == null || !attacker.isTrumbo() || isSeedTrooper || (!attacker.isAttacking() && !attacker.isJumping() && !clifEdgeFlag && guardType == GUARD_TYPE.NONE) || attacker.isMySide(this))
+		if (attacker == null || !attacker.isTrumbo() || isSeedTrooper || (!attacker.isAttacking() && !attacker.isJumping() && !clifEdgeFlag && guardType == GUARD_TYPE.DUMMY) || attacker.isMySide(this))
 		{
 			//Only Trumbo's attacks are handled; seed troopers are invulnerable.
 			if (isAppearJump)
@@ -1899,7 +1899,7 @@ public class EnemyBase : CharacterBase
 		}
 		
 		// 主にガードに使用
-		bool isGuardSuccess = (GuardType != GUARD_TYPE.NONE && CheckGuardAttack(attacker) && !attacker.isButtStompWave(attacker_obj));
+		bool isGuardSuccess = (GuardType != GUARD_TYPE.DUMMY && CheckGuardAttack(attacker) && !attacker.isButtStompWave(attacker_obj));
 		// 点滅ダメージ処理
 		if (!isGuardSuccess && checkFlashDamage(attacker, dmg_pos))
 		{
@@ -2061,7 +2061,7 @@ public class EnemyBase : CharacterBase
 	
 	private bool checkGuardType(GameObject water)
 	{
-		if (GuardType == GUARD_TYPE.NONE)
+		if (GuardType == GUARD_TYPE.DUMMY)
 		{
 			return true;
 		}

@@ -892,7 +892,7 @@ public class GameControl : GfMonoBehaviour
 				GameSystem.cameraControl.mode = GameCameraControl.Mode.STOP;
 				if (GameSystem.globalData.introPlay)
 				{
-					mc.SetAnimeByTable(CharacterBase.Command.TABLE.STAGE_START_WAIT);
+					mc.SetAnimeByTable((CharacterBase.Command.TABLE)PlayerControl.PLAYER_TABLE.STAGE_START);
 					mc.SetAnimeSpeed(0);
 					Object res = Resources.Load("Prefabs/Field/Event/camera_stage_clear");
 					introCameraLocator = Instantiate(res) as GameObject;

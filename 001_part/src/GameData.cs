@@ -217,7 +217,7 @@ public class GameData : ScriptableObject
 					{
 						Hostage h = Hostage.hostageList[i];
 						// Hostages that were riding at the checkpoint are put back on the player.
-						if (hostageSteps[h.HostageId] == HOSTAGE_STEP.RIDING)
+						if (hostageSteps[h.HostageID] == HOSTAGE_STEP.RIDING)
 						{
 	                        pc.HostageGetOn(h, true);
 						}

@@ -194,7 +194,7 @@ public class GameSystem : ScriptableObject
 		// システム情報ひな形.
 		_globalData = Resources.Load<GlobalData>( "GameData/GlobalData" );
 
-		StageData stageData = Resources.Load<StageData>( "GameData/StageData" );
+		_globalData.stageData = Resources.Load<StageData>( "GameData/StageData" );
 
 		// Rijndaelマネージのキーを設定します.
 		SetupRfc2898DeriveBytes();
@@ -211,7 +211,7 @@ public class GameSystem : ScriptableObject
 		// If a save manager already exists, the slots stay as they are.
 		if ( saveManager ) { return; }
 
-		saveManager = null;
+		saveManager = CreateSaveManager();
 		for ( int i = 0; i < 3; i++ )
 		{
 			saveDataArray[i] = new SaveData();
@@ -292,7 +292,8 @@ public class GameSystem : ScriptableObject
 	{
 		SaveManagerBase saveManager = null;
 		
-		saveManager = new WindowsSaveManager();
+		// MonoBehaviour なので GameObject に付けます (SaveManagerBase.Awake がシーンをまたいで残します).
+		saveManager = new GameObject( "SaveManager" ).AddComponent<WindowsSaveManager>();
 		return( saveManager );
 	}
 	

@@ -66,7 +66,7 @@ public class GrabItemEfefct : GfMonoBehaviour {
     /// <summary>
     /// 取られたアイテムのタイプ.
     /// </summary>
-    [SerializeField] private ItemControl.ITEM_TYPE itemType = ItemControl.ITEM_TYPE.PEANUTS;
+    [SerializeField] private ItemControl.ITEM_TYPE itemType = ItemControl.ITEM_TYPE.PEANUT;
     /// <summary>
     /// 移動時のエフェクトのリソースがあったら入れておく.
     /// </summary>
@@ -101,7 +101,7 @@ public class GrabItemEfefct : GfMonoBehaviour {
 
         if ( itemType == ItemControl.ITEM_TYPE.HEART_S || itemType == ItemControl.ITEM_TYPE.HEART_FULL ) {
             this.targetPos = GameControl.GetInstance.UIViewControl.GetLifeGaugePos();                               //ライフゲージの場所
-        }else if ( itemType ==  ItemControl.ITEM_TYPE.PEANUTS ) {
+        }else if ( itemType ==  ItemControl.ITEM_TYPE.PEANUT ) {
             this.targetPos = GameControl.GetInstance.UIViewControl.GetPeanutsCounterPos();                          //ピネカウンターの場所
         }else if ( itemType ==  ItemControl.ITEM_TYPE.BOTTLE_M ) {
             this.targetPos = GameControl.GetInstance.UIViewControl.GetWaterGaugePos();                          //水ゲージの場所

@@ -31,7 +31,7 @@ public class InfoMessage : GfMonoBehaviour {
 	/// <summary>
 	/// These do nothing while no instance is live, so callers need no check.
 	/// </summary>
-	public static void SetMessage(string msgID, PAD_BUTTON_INDEX[] keyList) {
+	public static void SetMessage(string msgID, params PAD_BUTTON_INDEX[] keyList) {
 		if(instance) {
 			instance.infoMessageBar.SetMessage(msgID, keyList);
 		}

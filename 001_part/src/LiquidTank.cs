@@ -113,7 +113,7 @@ public class LiquidTank : EventBase {
 
 		        if( flg ) {
 		            setFreez = true;
-		            player.SetForceCommandTable( CharacterBase.Command.ORDER.DIVE, CharacterBase.Command.TABLE.SUB_6, CharacterBase.Command.FLAG.DUMMY );
+		            player.SetForceCommandTable( ( CharacterBase.Command.ORDER )PlayerControl.PLAYER_ORDER.DRINK, ( CharacterBase.Command.TABLE )PlayerControl.PLAYER_TABLE.DRINK_START, CharacterBase.Command.FLAG.DUMMY );
 		        }
 		        else {
 					actionStep = EventBase.ACTION_STEP.DUMMY;
@@ -124,8 +124,8 @@ public class LiquidTank : EventBase {
 			actionStep = EventBase.ACTION_STEP.WAIT;
 			break;
 		case EventBase.ACTION_STEP.WAIT:
-			// Refill lasts while the DIVE order is current.
-			if( player.CurrentCommand.order != CharacterBase.Command.ORDER.DIVE ) {
+			// Refill lasts while the DRINK order is current.
+			if( player.CurrentCommand.order != ( CharacterBase.Command.ORDER )PlayerControl.PLAYER_ORDER.DRINK ) {
 				actionStep = EventBase.ACTION_STEP.DELETE;
 			}
 			else {

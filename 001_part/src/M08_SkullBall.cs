@@ -48,9 +48,9 @@ public class M08_SkullBall : EnemyBase {
 			}
 		}
 		
-		enemySeNameTable[(int)CharacterBase.Command.TABLE.DEAD] = "Dead_Machine_S";
-		enemySeNameTable[(int)CharacterBase.Command.TABLE.JUMP_START] = "SkullBall_Jump";
-		enemySeNameTable[(int)CharacterBase.Command.TABLE.LAND] = "SkullBall_Land";
+		enemySeNameTable[(int)SE_TABLE.SE_DEAD] = "Dead_Machine_S";
+		enemySeNameTable[(int)SE_TABLE.SE_JUMP] = "SkullBall_Jump";
+		enemySeNameTable[(int)SE_TABLE.SE_JUMP_LAND] = "SkullBall_Land";
 		
 		deadPrefabName = "F_A_Dead_Drone";
 	}

@@ -76,7 +76,7 @@ public class M13_FireTank : M_TankBase {
 			break;
 		case ACTION_STEP.WAIT:
 			if (isAnimeEnd ()) {
-				SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_02);
+				SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_LOOP);
 				actionStep = ACTION_STEP.END;
 			}
 			break;
@@ -88,10 +88,10 @@ public class M13_FireTank : M_TankBase {
 			if(isAnimeEnd()){
 				// Each pass fires one shot; after the last, ATTACK_03 closes the sequence.
 				if (--AttackLoopCount > 0) {
-					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_02);
+					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_LOOP);
 					actionStep = ACTION_STEP.END;
 				} else {
-					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_03);
+					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_END);
 					actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 				}
 			}

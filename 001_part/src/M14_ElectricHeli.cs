@@ -57,7 +57,7 @@ public class M14_ElectricHeli : M_HelicopterBase {
 			break;
 		case ACTION_STEP.WAIT:
 			if (isAnimeEnd ()) {
-				SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_02);
+				SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_LOOP);
 				SoundControl.PlaySE("Enemy_Attack_12", (GfMonoBehaviour)this, float.MaxValue);
 				actionStep = ACTION_STEP.END;
 			}
@@ -77,11 +77,11 @@ public class M14_ElectricHeli : M_HelicopterBase {
 				// The END step repeats ATTACK_02 until the loop count runs out, then stops the
 				// sparks.
 				if (--AttackLoopCount > 0) {
-					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_02);
+					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_LOOP);
 					SoundControl.PlaySE("Enemy_Attack_12", (GfMonoBehaviour)this, float.MaxValue);
 				} else {
 					elecEffectObject.transform.GetChild(0).particleSystem.Stop();
-					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_03);
+					SetAnimeByTable(CharacterBase.Command.TABLE.ATTACK_EX_END);
 					actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 				}
 			}

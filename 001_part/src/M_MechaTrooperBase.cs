@@ -221,7 +221,7 @@ public class M_MechaTrooperBase : EnemyBase
 		case Command.TABLE.DEAD:
 			// With no dead animation in the table, the mech breaks apart straight away and skips
 			// the fall sequence.
-			if(CommandTable.commandToAnimeTable[(byte)characterId][(int)Command.TABLE.DEAD_ANIME] == string.Empty){
+			if(CommandTable.commandToAnimeTable[(byte)characterId][(int)Command.TABLE.DEAD] == string.Empty){
 				breakEnemy();
 				audioSourceLoop.Stop();
 			}

@@ -41,6 +41,10 @@ public class MainMenu : GfMonoBehaviour
 		"Buttstomp",
 		"Dash_Turn_R",
 		"Dash_Turn_L",
+		"Bound_Jet_R",
+		"Bound_Jet_R2",
+		"Dash_Jump_Land_R",
+		"Dash_Jump_Land_L",
 	};
 
 	/// <summary>エフェクトパターン名</summary>
@@ -154,6 +158,8 @@ public class MainMenu : GfMonoBehaviour
 		heartSmallGet			,
 		bottleGet				,
 		peanutButterGet			,
+		playerBarrierR			,
+		playerBarrierL			,
 
 		EFFECT_MAX				,
 		lifeIcon				= EFFECT_MAX,
@@ -211,6 +217,10 @@ public class MainMenu : GfMonoBehaviour
 		buttstompLand,		// ヒップドロップ着地
 		dashTurnR,			// ダッシュターンエフェクト
 		dashTurnL,			// ダッシュターンエフェクト左
+		boundjetR,			// 跳ね返りジェット
+		boundjetR2,			// 跳ね返りジェット(ダイブ)
+		dashJumpLand,		// ダッシュジャンプ着地
+		dashJumpLandL,		// ダッシュジャンプ着地(左)
 		MAX
 	}
 	public enum PLAYER_EFFECT_TYPE {
@@ -292,7 +302,7 @@ public class MainMenu : GfMonoBehaviour
 			}else {
 				// On the first child that is a Character-layer leaf, the loop stops, so the
 				// siblings after it are left unchanged.
-				if( child.gameObject.layer != (int)(GameObjectLayerName.Character)) {
+				if( child.gameObject.layer != (int)(CharacterBase.LAYER.CHARACTER)) {
 					child.gameObject.layer = ly;
 				}else {
 					break;
@@ -437,6 +447,8 @@ public class MainMenu : GfMonoBehaviour
 			"I_HeartFly",
 			"I_BottleFly",
 			"I_PeanutButterFly",
+			"F_A_Water_Barrier_R",
+			"F_A_Water_Barrier_L",
 
 		};
 		string[] uilist = 

@@ -9,6 +9,9 @@
 using UnityEngine;
 
 public static class MathBase {
+	/// <summary>一周のラジアン</summary>
+	public const float RADIAN360 = Mathf.PI * 2.0f;
+
 	/**
 	 * 値を符号付＆丸め
 	 */

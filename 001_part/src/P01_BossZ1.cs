@@ -1084,7 +1084,7 @@ public class P01_BossZ1 : P_BossBase {
 				break;
 
 			// 敵の登場.
-			case (BOSS_Z1_ORDER)FREE_ORDER_CHARACTERISTIC.ORDER_FREE_01:
+			case (BOSS_Z1_ORDER)BOSS_ORDER.APPEAR:
 				setAppearEffect();
 				break;
 		}

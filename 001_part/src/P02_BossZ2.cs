@@ -16,6 +16,8 @@ public class P02_BossZ2 : P_BossBase {
 		ROUND_END,
 		BLADE,
 		DAMAGE_END,
+		REBIRTH,
+		STAY,
 	};
 
 	/// <summary>
@@ -394,7 +396,7 @@ public class P02_BossZ2 : P_BossBase {
 			GameObject g = Instantiate (fallEffObject, bodyObject.transform.position, bodyObject.transform.rotation) as GameObject;
 			g.transform.parent = bodyObject.transform;
 			MainMenu.SetShadowOff (g);
-			SetAnimeByTable ((CharacterBase.Command.TABLE)REBIRTH);
+			SetAnimeByTable ((CharacterBase.Command.TABLE)BOSS_Z2_TABLE.REBIRTH);
 			GameSystem.gameControlEffectManager.FrameStopStop (30);		// フリーズ演出
 			// X stays locked so the fall is straight down.
 			rigidbody.constraints |= RigidbodyConstraints.FreezePositionX;
@@ -405,7 +407,7 @@ public class P02_BossZ2 : P_BossBase {
 			if (isAnimeEnd ()) {
 				rigidbody.constraints &= (~RigidbodyConstraints.FreezePositionY);
 				isFlyingEnemy = false;
-				SetAnimeByTable ((CharacterBase.Command.TABLE)APPEAR);
+				SetAnimeByTable ((CharacterBase.Command.TABLE)BOSS_TABLE.APPEAR);
 				SoundControl.PlaySE ("Z2Boss_Dead", this);
 				ActionStep = ACTION_STEP.END;
 			}
@@ -415,7 +417,7 @@ public class P02_BossZ2 : P_BossBase {
 			if(transform.position.y <= 0) {
 				GameSystem.SetGameControlEffect(GameControlEffectManager.EffectID.CameraShakeML);
 				rigidbody.constraints |= RigidbodyConstraints.FreezePositionY;
-				SetAnimeByTable ((CharacterBase.Command.TABLE)STAY);
+				SetAnimeByTable ((CharacterBase.Command.TABLE)BOSS_Z2_TABLE.STAY);
 				ActionStep = ACTION_STEP.JUMP_UPPER_INIT;
 			}
 			break;
@@ -691,7 +693,7 @@ public class P02_BossZ2 : P_BossBase {
 		case BOSS_Z2_ACTION_STEP.GALE_END:
 			moveAround();
 			if (!checkMoveLimitR(transform.position.x)) {
-				SetAnimeByTable(CharacterBase.Command.TABLE.TURN);
+				SetAnimeByTable(CharacterBase.Command.TABLE.TURN_START);
 				ActionStep = ACTION_STEP.JUMP_UPPER_INIT;
 			}
 			break;
@@ -706,7 +708,7 @@ public class P02_BossZ2 : P_BossBase {
 		case BOSS_Z2_ACTION_STEP.BOMB_MOVE_2:
 			moveAround();
 			if (!checkMoveLimitL(transform.position.x)) {
-				SetAnimeByTable(CharacterBase.Command.TABLE.TURN);
+				SetAnimeByTable(CharacterBase.Command.TABLE.TURN_START);
 				ActionStep = ACTION_STEP.JUMP_UPPER_WAIT;
 			}
 			break;

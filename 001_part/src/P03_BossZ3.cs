@@ -4,7 +4,7 @@ public class P03_BossZ3 : P_BossBase {
 
 
 	public enum BOSS_Z3_ORDER : byte{
-		BOUNCE = (byte)CharacterBase.Command.ORDER.P_ORDER_01,
+		BOUNCE = (byte)BOSS_ORDER.MAX,
 		LAZER_BALL,
 		STOMP,
 	}
@@ -415,7 +415,7 @@ public class P03_BossZ3 : P_BossBase {
 		float s = attacker ? ( ( attacker.transform.position.x < transform.position.x ) ? -15.0f : 15.0f ): 0;
 		
 		//バウンド中！爆弾ヒット判定
-		if( !isHitBomb && currentCommand.order == Command.ORDER.P_ORDER_01 ){
+		if( !isHitBomb && currentCommand.order == (Command.ORDER)BOSS_Z3_ORDER.BOUNCE ){
 			ReactionObjectBase reaction = attacker_obj.GetComponent<ReactionObjectBase>();
 			// A bomb only counts once the bounce has reached its loop, where ActionStep is END;
 			// setting hitWallCount to 100 ends the bounce on the next update.
@@ -474,8 +474,8 @@ public class P03_BossZ3 : P_BossBase {
 		}
 		
 		// Only a trumbo attacker can damage or provoke the boss, and never while it is already
-		// damaged, in P_ORDER_00 or stomping.
-		if( !attacker || !attacker.isTrumbo() || currentCommand.order == Command.ORDER.DAMAGE || currentCommand.order == Command.ORDER.P_ORDER_00 || currentCommand.order == (Command.ORDER)BOSS_Z3_ORDER.STOMP ) return false; 
+		// damaged, appearing or stomping.
+		if( !attacker || !attacker.isTrumbo() || currentCommand.order == Command.ORDER.DAMAGE || currentCommand.order == (Command.ORDER)BOSS_ORDER.APPEAR || currentCommand.order == (Command.ORDER)BOSS_Z3_ORDER.STOMP ) return false; 
 		
 		if( attacker.isAttacking() ){
 			if( isGrabOn ){
@@ -496,7 +496,7 @@ public class P03_BossZ3 : P_BossBase {
 			else if( !isFlyingEnemy ){
 				// Hitting the boss while it stands but is not grabbed knocks it into the bounce
 				// order instead of dealing damage.
-				SetForceCommandTable( Command.ORDER.P_ORDER_01 , (Command.TABLE)BOSS_Z3_TABLE.BOUNCE_START , Command.FLAG.DUMMY ,false );
+				SetForceCommandTable( (Command.ORDER)BOSS_Z3_ORDER.BOUNCE , (Command.TABLE)BOSS_Z3_TABLE.BOUNCE_START , Command.FLAG.DUMMY ,false );
 				SoundControl.PlaySE("Guard" , this );					
 			}
 		}
@@ -928,7 +928,7 @@ public class P03_BossZ3 : P_BossBase {
 			case BOSS_Z3_ORDER.BOUNCE : 	bounceControl();	break;
 			case BOSS_Z3_ORDER.LAZER_BALL : shootLaserBall();	break;
 			case BOSS_Z3_ORDER.STOMP : stompAttack();	break;
-			// BOUNCE - 1 is P_ORDER_00, the order played during the appearance, which times the
+			// BOUNCE - 1 is BOSS_ORDER.APPEAR, the order played during the appearance, which times the
 			// intro landing and crate effects.
 			case BOSS_Z3_ORDER.BOUNCE - 1 : setAppearLandEffect(); setAppearElecEffect( 80 );
 				break;

@@ -46,9 +46,9 @@ public class P05_BossLast1 : P_BossLastBase {
 	/// </summary>
 	private static readonly BOSS_LAST1_ORDER[][] attackOrderTbl = new BOSS_LAST1_ORDER[][] {
 		new BOSS_LAST1_ORDER[] { BOSS_LAST1_ORDER.ATK_PUNCH, BOSS_LAST1_ORDER.ATK_BOUNCE_FIRE, BOSS_LAST1_ORDER.ATK_LASER_BALL, BOSS_LAST1_ORDER.MAX },	// M0
-		new BOSS_LAST1_ORDER[] { BOSS_LAST1_ORDER.ATK_PUNCH_S, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_READY, BOSS_LAST1_ORDER.ATK_BOUNCE_FIRE, BOSS_LAST1_ORDER.ATK_LASER_BALL },	// M1
-		new BOSS_LAST1_ORDER[] { BOSS_LAST1_ORDER.ATK_PUNCH_S, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_READY, BOSS_LAST1_ORDER.ATK_BOUNCE_FIRE, BOSS_LAST1_ORDER.ATK_LASER_BALL },	// M2
-		new BOSS_LAST1_ORDER[] { (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_DOUBLE, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_READY, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON, BOSS_LAST1_ORDER.MAX },	// M3
+		new BOSS_LAST1_ORDER[] { BOSS_LAST1_ORDER.ATK_PUNCH_S, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_BALL, BOSS_LAST1_ORDER.ATK_BOUNCE_FIRE, BOSS_LAST1_ORDER.ATK_LASER_BALL },	// M1
+		new BOSS_LAST1_ORDER[] { BOSS_LAST1_ORDER.ATK_PUNCH_S, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_BALL, BOSS_LAST1_ORDER.ATK_BOUNCE_FIRE, BOSS_LAST1_ORDER.ATK_LASER_BALL },	// M2
+		new BOSS_LAST1_ORDER[] { (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_BALL, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_BALL, (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.ATK_CANNON_BALL, BOSS_LAST1_ORDER.MAX },	// M3
 	};
 	private const int HAND_BREAK_DAMAGE_TIMES = 3;
 	private const int openingObjectCount = 5;
@@ -235,7 +235,7 @@ public class P05_BossLast1 : P_BossLastBase {
 					P06_BossLast2 work = LastBossObj2.GetComponent<P06_BossLast2>();
 					work.LastBoss2AppearExec();
 					
-					SetAnimeByTable((CharacterBase.Command.TABLE)BOSS_LAST_TABLE.DOWN);
+					SetAnimeByTable((CharacterBase.Command.TABLE)BOSS_LAST_TABLE.DEAD_END);
 					actionStep = ACTION_STEP.WAIT;
 				}
 				break;
@@ -243,7 +243,7 @@ public class P05_BossLast1 : P_BossLastBase {
 				if(isFadeOut || isAnimeEnd()) {
 					isFadeOut = false;
 					
-					SetAnimeByTable((CharacterBase.Command.TABLE)BOSS_LAST_TABLE.DOWN);
+					SetAnimeByTable((CharacterBase.Command.TABLE)BOSS_LAST_TABLE.DEAD_END);
 					
 					// Both the player and the boss are moved back to the origin so the second form
 					// starts from a known layout.
@@ -474,7 +474,7 @@ public class P05_BossLast1 : P_BossLastBase {
 			// The attacking hand's damage collider is turned off during the attack.
 			// ActionPistonAttack turns it back on in its end and knockback steps.
 			modelHands[isRightMotionReq?1:0].collider.enabled = false;
-			handId = isRightMotionReq ? ATTACK_COLLIDER.ARM_R : ATTACK_COLLIDER.ARM_L;		
+			handId = isRightMotionReq ? ATTACK_COLLIDER.EX : ATTACK_COLLIDER.DEFAULT;		
 		}
 				
 		GameObject attackObj = attackCollider[(int)handId];
@@ -931,7 +931,7 @@ public class P05_BossLast1 : P_BossLastBase {
 			case BOSS_LAST1_ORDER.DAMAGE_HEAD:
 				ActionDamageHead();
 				break;
-			case (BOSS_LAST1_ORDER)BOSS_LAST_ORDER.APPEAR:
+			case (BOSS_LAST1_ORDER)BOSS_ORDER.APPEAR:
 				setAppearEffect();
 				break;
 		}

@@ -228,7 +228,7 @@ public class P06_BossLast2:P_BossLastBase
 	//------------------------------------------
 	bool deadSceneStart()
 	{
-		SetAnimeByTable((Command.TABLE)(Command.TABLE.BOSS_LAST_CAMERA_02 + boss2SceneNum));
+		SetAnimeByTable((Command.TABLE)((int)Command.TABLE.BOSS_LAST_CAMERA_02 + boss2SceneNum));
 
 		GameObject camObj = cametaObjects[boss2SceneNum];
 		camObj.GetComponent<Animation>().Rewind();

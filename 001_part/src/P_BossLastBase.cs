@@ -16,6 +16,10 @@ public class P_BossLastBase : P_BossBase
 		ATK_CANNON_BALL,
 
 		MAX,
+		/// <summary>P06_BossLast2 keeps still in these; nothing gives them yet.</summary>
+		SPECIAL_ATTACK,
+		IDLE_L,
+		IDLE_L_PLUS,
 	}
 
 	/// <summary>ラスボスのアクションのモーションテーブル</summary>

@@ -73,7 +73,7 @@ public class PauseController : UIControl {
 	}
 
 	void OpenEndMenu() {
-		this.pauseMenu.ForceRefreshCursorPos();
+		this.pauseMenu.ForceRefreshCursorPos(0);
 		this.SetNextController(this.pauseMenu);
 	}
 

@@ -349,7 +349,7 @@ public class PlayerControl : CharacterBase
 		buttstompCollider = transform.FindChild( "AttackWarcryCollider" ).gameObject;
 		buttstompCollider.layer = ( int )LAYER.PLAYER_ATTACK;
 		buttstompCollider.SetActive( false );
-		attackCollider[ ( int )ATTACK_COLLIDER.UPPERCUT ].collider.isTrigger = false;
+		attackCollider[ ( int )ATTACK_COLLIDER.JUMP ].collider.isTrigger = false;
 		attackCollider[ ( int )ATTACK_COLLIDER.SPECIAL ] = buttstompCollider;
 		attackJoint[ ( int )ATTACK_COLLIDER.SPECIAL ] = transform.GetComponentInChildren< Animation >().gameObject;
 		
@@ -384,7 +384,7 @@ public class PlayerControl : CharacterBase
 			switch( t.name )
 			{
 			case "j_tusk_l":
-				attackJoint[ ( int )ATTACK_COLLIDER.SLIDE ] = t.gameObject;
+				attackJoint[ ( int )ATTACK_COLLIDER.SQUAT ] = t.gameObject;
 				break;
 			case "Listener":
 				listener = t;
@@ -549,7 +549,7 @@ public class PlayerControl : CharacterBase
 	private	bool		CheckCommandUppercut()
 	{
 		bool	result = false;
-		if( !CheckStatusFlag( CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.SQUAT | CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.BARREL ) )
+		if( !CheckStatusFlag( CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.SQUAT | CharacterBase.STATUS_FLAG.CANNON ) )
 		{
 			trunk.StopShooting();
 			SetForceCommandTable( CharacterBase.Command.ORDER.JUMP, ( CharacterBase.Command.TABLE )PLAYER_TABLE.UPPERCUT, ( CharacterBase.Command.FLAG )( CharacterBase.Command.FLAG.FIRST_ATTACK | CharacterBase.Command.FLAG.NOT_CLEAR_ACTION_STEP ), false );
@@ -636,7 +636,7 @@ public class PlayerControl : CharacterBase
 	private	bool	CheckCommandButtstomp()
 	{
 		bool	result = false;
-		if( lever8Direction == DIR8.DOWN && !CheckStatusFlag( CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.SQUAT | CharacterBase.STATUS_FLAG.BARREL ) )
+		if( lever8Direction == DIR8.DOWN && !CheckStatusFlag( CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.SQUAT | CharacterBase.STATUS_FLAG.CANNON ) )
 		{
 			if( !isShooting() )
 			{
@@ -718,7 +718,7 @@ public class PlayerControl : CharacterBase
 						{
 							result = CharacterBase.Command.RETURN.ACCEPTED;
 						}
-						else if( isAttack && !CheckStatusFlag( CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.BARREL ) )
+						else if( isAttack && !CheckStatusFlag( CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.CANNON ) )
 						{
 							// Air attacks are blocked while a tire rebound is still rising faster
 							// than 30.
@@ -750,7 +750,7 @@ public class PlayerControl : CharacterBase
 		else if( !isHang() )
 		{
 			// 地上の場合
-			if( CheckPadButton( on, PAD_BUTTON.SHOOT ) && trunk.CurrentTrunkOrder != TrunkControl.TRUNK_ORDER.PICKUP_BALL && !CheckStatusFlag( CharacterBase.STATUS_FLAG.SHOOT_IGNORE ) && !isShooting() )
+			if( CheckPadButton( on, PAD_BUTTON.SHOOT ) && trunk.CurrentTrunkOrder != TrunkControl.TRUNK_ORDER.PICKUP_BALL && !CheckStatusFlag( CharacterBase.STATUS_FLAG.ATTACKING ) && !isShooting() )
 			{
 				if( 0 < waterAmount )
 				{
@@ -825,7 +825,7 @@ public class PlayerControl : CharacterBase
 	{
 		// 共通強制コマンド
 		CharacterBase.Command.CHECK_TYPE	type = GetCommandCheckType( now, on );
-		if( type == CharacterBase.Command.CHECK_TYPE.EXIT || type == CharacterBase.Command.CHECK_TYPE.EXIT_CLEAR )
+		if( type == CharacterBase.Command.CHECK_TYPE.RETURN || type == CharacterBase.Command.CHECK_TYPE.GUARD )
 		{
 			return false;
 		}
@@ -834,7 +834,7 @@ public class PlayerControl : CharacterBase
 			// 通常コマンド入力
 			CharacterBase.Command.RETURN	result = CharacterBase.Command.RETURN.REFUSED;
 			byte	ptr = padBuffer.ReadPointer;
-			if( type != CharacterBase.Command.CHECK_TYPE.IGNORE )
+			if( type != CharacterBase.Command.CHECK_TYPE.DOWN )
 			{
 				// Merges every buffered trigger from the read index up to, but not including, the
 				// write index into `on`, so a press made during a non-changeable animation can
@@ -844,7 +844,7 @@ public class PlayerControl : CharacterBase
 					on |= padBuffer.Buffer[ ptr ].Trigger;
 				}
 				result = CheckNormalCommand( on );
-				if( result == CharacterBase.Command.RETURN.EXIT_BLOCK_ACCEPTED )
+				if( result == CharacterBase.Command.RETURN.ACCEPTED )
 				{
 					// The read index moves past the merged entries only when the command takes the
 					// input and asks for the block to close. On other results, the same triggers
@@ -852,7 +852,7 @@ public class PlayerControl : CharacterBase
 					padBuffer.ReadPointer = ptr;
 					return false;
 				}
-				else if( result == CharacterBase.Command.RETURN.EXIT_BLOCK_REFUSED )
+				else if( result == CharacterBase.Command.RETURN.INVALID )
 				{
 					return false;
 				}
@@ -1243,7 +1243,7 @@ public class PlayerControl : CharacterBase
 			}
 		}
 		
-		SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.ROLL, CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.BARREL );
+		SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.ROLL, CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.CANNON );
 		SetPlayerStatusFlagOff( PLAYER_STATUS_FLAG.EXIT_PINBALL );
 
 		trunk.StopShooting();
@@ -1290,7 +1290,7 @@ public class PlayerControl : CharacterBase
 	{
 		DisactivateVirtualObject();
 		MainMenu.PLAYER_EFFECT	eff = MainMenu.PLAYER_EFFECT.MAX;
-		string	se = string.Empty;
+		SoundControl.SE_ID	se = SoundControl.SE_ID.dummy;
 		if( !no_effect )
 		{
 			if( isButtStomp() )
@@ -1629,8 +1629,8 @@ public class PlayerControl : CharacterBase
 		{
 			if( !isInTheAir() )
 			{
-				CreateEffect(	isSquating() ? isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.slideSkid : MainMenu.PLAYER_EFFECT.slideSkidL
-											 : isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.dust : MainMenu.PLAYER_EFFECT.dustL, transform.position, GetGroundNormalRotation() );
+				CreateEffect(	isSquating() ? isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.dustSlideR : MainMenu.PLAYER_EFFECT.dustSlideL
+											 : isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.dustDash : MainMenu.PLAYER_EFFECT.dustDashL, transform.position, GetGroundNormalRotation() );
 				if( !isSlide() )
 				{
 					SoundControl.PlaySE( !effectWaterMode ? SoundControl.SE_ID.Dash_Loop : SoundControl.SE_ID.Splash2, this, float.MaxValue );
@@ -1724,7 +1724,7 @@ public class PlayerControl : CharacterBase
 			SetHostageAnimeAllIdle();
 		}
 
-		attackCollider[ ( int )ATTACK_COLLIDER.BASE ].SetActive( false );
+		attackCollider[ ( int )ATTACK_COLLIDER.EX ].SetActive( false );
 		PrintCollision( "attack ex end" );
 	}
 	private	bool	CheckDashUppercut()
@@ -1847,7 +1847,7 @@ public class PlayerControl : CharacterBase
 				{
 					AttackExEnd();
 					AttackEnd();
-					SetAnimeByTable( CharacterBase.Command.TABLE.PRESSED_START );
+					SetAnimeByTable( CharacterBase.Command.TABLE.TURN_START );
 					KeepAnimeLastFrame();
 					PlaySkidSE();
 					SetSkidEffect();
@@ -1865,7 +1865,7 @@ public class PlayerControl : CharacterBase
 					{
 		   				if( currentCommand.Table != CharacterBase.Command.TABLE.ATTACK_EX_END )
 						{
-							SetAnimeByTable( CharacterBase.Command.TABLE.ATTACK_EX );
+							SetAnimeByTable( CharacterBase.Command.TABLE.ATTACK_EX_LOOP );
 							SetAnimeLoopOn();
 							SetSkid();
 							PlaySkidSE();
@@ -1998,7 +1998,7 @@ public class PlayerControl : CharacterBase
 	 *	@return	なし
 	 */
 	/*-----------------------------------------------------------------------------*/
-	private	void	SetPlayerJumpBegin( MainMenu.PLAYER_EFFECT eff = MainMenu.PLAYER_EFFECT.MAX, float vx = 0.0f, float vy = 0.0f, string se = SoundControl.SE_ID.Jump )
+	private	void	SetPlayerJumpBegin( MainMenu.PLAYER_EFFECT eff = MainMenu.PLAYER_EFFECT.MAX, float vx = 0.0f, float vy = 0.0f, SoundControl.SE_ID se = SoundControl.SE_ID.Jump )
 	{
 		DisactivateVirtualObject();
 		ClearPadBuffer();
@@ -2164,7 +2164,7 @@ public class PlayerControl : CharacterBase
 				AttackExEnd();
 				break;
 			case ACTION_STEP.END:
-				SetPlayerJumpBegin( isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.launchMiddleEnchantR : MainMenu.PLAYER_EFFECT.launchMiddleEnchantL, DASH_JUMP_VELOCITY_X, jumpCoefficientYMin, SoundControl.SE_ID.Jump );
+				SetPlayerJumpBegin( isNormalBodyDirection() ? MainMenu.PLAYER_EFFECT.launchLargeDiagonal : MainMenu.PLAYER_EFFECT.launchLargeDiagonalL, DASH_JUMP_VELOCITY_X, jumpCoefficientYMin, SoundControl.SE_ID.Jump );
 				SetStatusFlagOn( CharacterBase.STATUS_FLAG.DASH );
 				SetPlayerStatusFlagOn( PLAYER_STATUS_FLAG.STRUGGLED );
 				AttackStart( ATTACK_COLLIDER.EX );
@@ -2195,7 +2195,7 @@ public class PlayerControl : CharacterBase
 				AttackStart();
 				CreateBodyEffect( MainMenu.PLAYER_EFFECT.uppercut, MainMenu.PLAYER_EFFECT.uppercutL );
 				{
-					SphereCollider	spCol = attackCollider[ ( int )ATTACK_COLLIDER.UPPERCUT ].collider as SphereCollider;
+					SphereCollider	spCol = attackCollider[ ( int )ATTACK_COLLIDER.JUMP ].collider as SphereCollider;
 					spCol.radius = 2.0f;
 					spCol.center = new Vector3( 0.0f, 2.0f );
 					spCol.transform.localPosition = Vector3.zero;
@@ -2210,7 +2210,7 @@ public class PlayerControl : CharacterBase
 				ResetComboCounter();
 				break;
 			case ACTION_STEP.JUMP_HEADBUTT_INIT:
-				attackCollider[ ( int )ATTACK_COLLIDER.BASE ].SetActive( false );
+				attackCollider[ ( int )ATTACK_COLLIDER.EX ].SetActive( false );
 				AttackStart( ATTACK_COLLIDER.DEFAULT );
 				CreateBodyEffect( MainMenu.PLAYER_EFFECT.headbutt, MainMenu.PLAYER_EFFECT.headbuttL );
 				SetPlayerJumpBegin( MainMenu.PLAYER_EFFECT.launchSmall, HEADBUTT_VELOCITY_X, jumpCoefficientYMin, SoundControl.SE_ID.HeadButt );
@@ -2245,7 +2245,7 @@ public class PlayerControl : CharacterBase
 				// the collider centre lines up with the cannon.
 				transform.position = playerCannonBase.transform.position - new Vector3( 0.0f, originalCollisionOffset.y );
 				ForbitJumpControl();
-				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.BARREL | CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.DASH, CharacterBase.STATUS_FLAG.REBOUND_FLAGS );
+				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.DASH, CharacterBase.STATUS_FLAG.REBOUND_FLAGS );
 				ZeroVelocity = false;
 				SetTriggerObject( rigidbody.velocity.x, rigidbody.velocity.y, rigidbody.velocity.z );
 				// NOT_FREEZE_POSITION lasts for one launch. Without it, Z position is no longer
@@ -2309,14 +2309,14 @@ public class PlayerControl : CharacterBase
 				ActionStepJumpDownStart();
 				if( CheckJumpTop() )
 				{
-					SetAnimeByTable( CharacterBase.Command.TABLE.JUMP_STRUGGLE_DOWN_START );
+					SetAnimeByTable( CharacterBase.Command.TABLE.JUMP_TOP_LOOP );
 				}
 				break;
 			case ACTION_STEP.JUMP_AIR_DOWN_LOOP:	// 下降ループ
 				PlayerActionJumpDescending();
 				if( CheckJumpTop() )
 				{
-					SetAnimeByTable( CharacterBase.Command.TABLE.JUMP_STRUGGLE_DOWN_START );
+					SetAnimeByTable( CharacterBase.Command.TABLE.JUMP_TOP_LOOP );
 				}
 				break;
 			case ACTION_STEP.JUMP_AIR_ATTACK_START:	// ローリング攻撃発生
@@ -2351,7 +2351,7 @@ public class PlayerControl : CharacterBase
 			case ACTION_STEP.JUMP_BUTTSTOMP_INIT:
 				AttackInit();
 				
-				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.KEEP_BUTTSTOMP | CharacterBase.STATUS_FLAG.SHOOT_IGNORE, CharacterBase.STATUS_FLAG.ROLLING | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.KNOCKBACK );
+				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.KEEP_BUTTSTOMP | CharacterBase.STATUS_FLAG.ATTACKING, CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.KNOCKBACK );
 
 				CreateBodyEffect( MainMenu.PLAYER_EFFECT.buttstomp, MainMenu.PLAYER_EFFECT.buttstomp );
 				
@@ -2424,7 +2424,7 @@ public class PlayerControl : CharacterBase
 		
 		if( isUpperCut() )
 		{
-			SphereCollider	spCol = attackCollider[ ( int )ATTACK_COLLIDER.UPPERCUT ].collider as SphereCollider;
+			SphereCollider	spCol = attackCollider[ ( int )ATTACK_COLLIDER.JUMP ].collider as SphereCollider;
 			// The uppercut sphere grows 0.3 per frame from radius 2 to at most 4. Its center is
 			// kept at the radius height, so the sphere's bottom stays at the origin.
 			if( spCol.radius < 4.0f )
@@ -2436,7 +2436,7 @@ public class PlayerControl : CharacterBase
 			if( CheckJustFrameOrGreater( frame, 25 ) )
 			{
 				AttackEnd();
-				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.AFTER_UPPERCUT, CharacterBase.STATUS_FLAG.EFFECT_COLLISION | CharacterBase.STATUS_FLAG.UPPERCUT );
+				SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.AFTER_UPPERCUT, CharacterBase.STATUS_FLAG.ATTACKING | CharacterBase.STATUS_FLAG.UPPERCUT );
 			}
 		}
 		else if( isDashOrDashJump() && currentCommand.Table != ( CharacterBase.Command.TABLE )PLAYER_TABLE.DASH_EX_ATTACK )
@@ -2488,7 +2488,7 @@ public class PlayerControl : CharacterBase
 				}
 				break;
 			case ACTION_STEP.END:
-				SetAnimeByTable( CharacterBase.Command.TABLE.STAND_UP );
+				SetAnimeByTable( CharacterBase.Command.TABLE.STANDUP );
 				actionStep = ACTION_STEP.JUMP_UPPER_INIT;
 				break;
 			case ACTION_STEP.JUMP_UPPER_INIT:
@@ -2564,9 +2564,9 @@ public class PlayerControl : CharacterBase
 			GameControl.GetInstance.ResetComboCounter();
 		}
 	}
-	public	string	GetLandSE_S(){ return !effectWaterMode ? SoundControl.SE_ID.Land_S : SoundControl.SE_ID.Splash1; }
-	public	string	GetLandSE_M(){ return !effectWaterMode ? SoundControl.SE_ID.Land_M : SoundControl.SE_ID.Splash2; }
-	public	string	GetBoundSE(){ return !effectWaterMode ? SoundControl.SE_ID.Bounce : SoundControl.SE_ID.Splash1; }
+	public	SoundControl.SE_ID	GetLandSE_S(){ return !effectWaterMode ? SoundControl.SE_ID.Land_S : SoundControl.SE_ID.Splash1; }
+	public	SoundControl.SE_ID	GetLandSE_M(){ return !effectWaterMode ? SoundControl.SE_ID.Land_M : SoundControl.SE_ID.Splash2; }
+	public	SoundControl.SE_ID	GetBoundSE(){ return !effectWaterMode ? SoundControl.SE_ID.Bounce : SoundControl.SE_ID.Splash1; }
 	public	bool	canHostageThrowItem()
 	{
 		// Hostages may throw items only after more than 1 s idle with no input.
@@ -2658,7 +2658,7 @@ public class PlayerControl : CharacterBase
 		{
 			if( isAnimeEnd() )
 			{
-				SetAnimeByTable( CharacterBase.Command.TABLE.STAND_UP );
+				SetAnimeByTable( CharacterBase.Command.TABLE.STANDUP );
 				ResetNoInputTime();
 			}
 		}
@@ -2765,7 +2765,7 @@ public class PlayerControl : CharacterBase
 		{
 			v_x = transform.parent.rigidbody.velocity.x * TANGENTIAL_FORCE_COE + x * CENTRIFUGAL_FORCE;
 			v_y = transform.parent.rigidbody.velocity.y * TANGENTIAL_FORCE_COE + y * CENTRIFUGAL_FORCE;
-			SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.ANIME_END, CharacterBase.STATUS_FLAG.FLASH_DAMAGE );
+			SetStatusFlagOnAndOff( CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.SWING_JUMP, CharacterBase.STATUS_FLAG.FLASH_DAMAGE );
 			tbl = ( CharacterBase.Command.TABLE )PLAYER_TABLE.ROLL_AIR;
 		}
 		else
@@ -3045,7 +3045,7 @@ public class PlayerControl : CharacterBase
 		switch( ( PLAYER_ACTION_STEP )actionStep )
 		{
 			case PLAYER_ACTION_STEP.HANG_INIT:					// アクションステップが設定されてない時
-				SetStatusFlagOn( CharacterBase.STATUS_FLAG.CANNON | CharacterBase.STATUS_FLAG.BARREL );
+				SetStatusFlagOn( CharacterBase.STATUS_FLAG.CANNON );
 				SoundControl.PlaySE( SoundControl.SE_ID.Cannon_Set, this, float.MaxValue );
 				actionStep = ACTION_STEP.WAIT;
 				break;
@@ -3090,10 +3090,10 @@ public class PlayerControl : CharacterBase
 	public	void	PlayerDamaged( bool dead_eff )
 	{
 		MainMenu.PREFAB	deadEffect;
-		string	seId;
+		SoundControl.SE_ID	seId;
 		if( isDead() )
 		{
-			deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.deadR : MainMenu.PREFAB.deadL;
+			deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.trumboDead : MainMenu.PREFAB.trumboDeadL;
 			// A death holds the damage effect for 10 s. An ordinary hit holds it for one frame at
 			// 30 fps.
 			damagePauseTimer = 10.0f;
@@ -3106,7 +3106,7 @@ public class PlayerControl : CharacterBase
 			{
 				SoundControl.PlaySE( SoundControl.SE_ID.Damage_Electric, this, float.MaxValue );
 				PrintAttackDamage( "special damage" );
-				deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.damageElecR : MainMenu.PREFAB.damageElecL;
+				deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.trumboDamageThunder : MainMenu.PREFAB.trumboDamageThunderL;
 			}
 			else
 			{
@@ -3119,7 +3119,7 @@ public class PlayerControl : CharacterBase
 				{
 					SoundControl.PlaySE( SoundControl.SE_ID.Damage_Normal, this, float.MaxValue );
 				}
-				deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.damageR : MainMenu.PREFAB.damageL;
+				deadEffect	= isNormalBodyDirection() ? MainMenu.PREFAB.trumboDamaged : MainMenu.PREFAB.trumboDamagedL;
 			}
 			damagePauseTimer = 1.0f / 30.0f;
 			seId		= SoundControl.SE_ID.Encourage;
@@ -3197,7 +3197,7 @@ public class PlayerControl : CharacterBase
 	{
 		EventBase	evt = other.GetComponent< EventBase >();
 		bool	result = false;
-		if( evt != null && evt.ActionStep == EventBase.ACTION_STEP.NOP )
+		if( evt != null && evt.ActionStep == EventBase.ACTION_STEP.DUMMY )
 		{
 			evt.ActionStep = EventBase.ACTION_STEP.INIT;
 			result = true;
@@ -3235,7 +3235,7 @@ public class PlayerControl : CharacterBase
 				EventBase	evt = gmb as EventBase;
 				if( evt != null )
 				{
-					if( evt.ActionStep == EventBase.ACTION_STEP.NOP )
+					if( evt.ActionStep == EventBase.ACTION_STEP.DUMMY )
 					{
 						evt.ActionStep = EventBase.ACTION_STEP.INIT;
 					}
@@ -3332,7 +3332,7 @@ public class PlayerControl : CharacterBase
 				// A hang spot is grabbed only in a plain state. A dash jump is allowed even though
 				// it sets the DASH flag. The spot just left is not grabbed again until
 				// ClearHangSpot runs.
-				if( !CheckStatusFlag( CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.ROLLING | CharacterBase.STATUS_FLAG.DASH | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.AFTER_UPPERCUT | CharacterBase.STATUS_FLAG.AIR | CharacterBase.STATUS_FLAG.ANIME_END ) || isDashJump() )
+				if( !CheckStatusFlag( CharacterBase.STATUS_FLAG.KNOCKBACK | CharacterBase.STATUS_FLAG.ROLL | CharacterBase.STATUS_FLAG.DASH | CharacterBase.STATUS_FLAG.UPPERCUT | CharacterBase.STATUS_FLAG.AFTER_UPPERCUT | CharacterBase.STATUS_FLAG.AIR | CharacterBase.STATUS_FLAG.SWING_JUMP ) || isDashJump() )
 				{
 					if( !isHang() && swingSpot != other.gameObject )
 					{

@@ -164,7 +164,7 @@ public class ReactionObjectBase : CollideObjectBase
 	}	
 
 	// 点滅処置に使用するタイプ
-	[SerializeField] private GameControl.PHANTOM_POINT_TYPE	phantomPointType = GameControl.PHANTOM_POINT_TYPE.NON;
+	[SerializeField] private GameControl.PHANTOM_POINT_TYPE	phantomPointType = GameControl.PHANTOM_POINT_TYPE.NONE;
 	
 	// 点滅処置に使用するID
 	[SerializeField] private int						phantomId = 0;

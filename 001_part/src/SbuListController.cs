@@ -63,7 +63,7 @@ public class SbuListController : SelectorUI
         go.transform.localPosition = new Vector3(Width / 2.0f, nextMenuPosY - Height / 2.0f , 0);
         go.transform.localScale = Vector3.one;
         selectableObjectList.Add(subListMenu);
-        subListMenu.SetText(label);
+        subListMenu.SetText(label, 0);
 
         nextMenuPosY -= Height;
         return subListMenu;

@@ -218,6 +218,62 @@ public class SoundControl : GfMonoBehaviour
 		Cheer_30Combo02,
 		Item_Get,
 		peanutM_Get,
+		// トランボ・捕虜. Names ending in _0 are prefixes for PlaySE with max; Water_Random_1 and
+		// hostage_laugh_00 are the first of runs picked by offset.
+		Bounce,
+		Cannon_Set,
+		Cannon_Shoot,
+		Damage02,
+		Damage_Electric,
+		Damage_Fire,
+		Damage_Normal,
+		Dash_End,
+		Dash_End2,
+		Dash_Loop,
+		Dash_Start,
+		Dash_Start02_0,
+		Encourage,
+		Falling,
+		Flippers2,
+		HeadButt,
+		HipDrop03,
+		Hipdrop,
+		Hipdrop02,
+		J_Dead,
+		Jump,
+		Jump02_0,
+		Land_M,
+		Land_S,
+		Pinch,
+		Rolling,
+		Run,
+		Sliding,
+		Sliding02,
+		Splash1,
+		Splash2,
+		Struggle,
+		Struggle02_0,
+		Swing_Roll,
+		Swing_Set,
+		Swing_Shoot,
+		Uppercut,
+		Uppercut02,
+		Walk,
+		Wallhit_S,
+		Water_Charge,
+		Water_Shoot00,
+		Water_Shoot_Lp,
+		EnemyDamageS1,
+		EnemyDamageL1,
+		Water_Random_1,
+		Water_Random_2,
+		Water_Random_3,
+		hostage_laugh_00,
+		hostage_laugh_01,
+		hostage_laugh_02,
+		hostage_laugh_03,
+		hostage_laugh_04,
+		hostage_laugh_05,
 	}
 
 	/// <summary>
@@ -274,6 +330,60 @@ public class SoundControl : GfMonoBehaviour
 		, "Cheer_30Combo02"
 		, "Item_Get"
 		, "HugePeanuts_Get"
+		, "Bounce"
+		, "Cannon_Set"
+		, "Cannon_Shoot"
+		, "Damage02"
+		, "Damage_Electric"
+		, "Damage_Fire"
+		, "Damage_Normal"
+		, "Dash_End"
+		, "Dash_End2"
+		, "Dash_Loop"
+		, "Dash_Start"
+		, "Dash_Start02_0"
+		, "Encourage"
+		, "Falling"
+		, "Flippers2"
+		, "HeadButt"
+		, "HipDrop03"
+		, "Hipdrop"
+		, "Hipdrop02"
+		, "J_Dead"
+		, "Jump"
+		, "Jump02_0"
+		, "Land_M"
+		, "Land_S"
+		, "Pinch"
+		, "Rolling"
+		, "Run"
+		, "Sliding"
+		, "Sliding02"
+		, "Splash1"
+		, "Splash2"
+		, "Struggle"
+		, "Struggle02_0"
+		, "Swing_Roll"
+		, "Swing_Set"
+		, "Swing_Shoot"
+		, "Uppercut"
+		, "Uppercut02"
+		, "Walk"
+		, "Wallhit_S"
+		, "Water_Charge"
+		, "Water_Shoot00"
+		, "Water_Shoot_Lp"
+		, "EnemyDamageS1"
+		, "EnemyDamageL1"
+		, "Water_Random_1"
+		, "Water_Random_2"
+		, "Water_Random_3"
+		, "hostage_laugh_00"
+		, "hostage_laugh_01"
+		, "hostage_laugh_02"
+		, "hostage_laugh_03"
+		, "hostage_laugh_04"
+		, "hostage_laugh_05"
     };
 
 	//======================================================
@@ -375,6 +485,18 @@ public class SoundControl : GfMonoBehaviour
 		if( se_id != SE_ID.dummy ){
 			PlaySE( seNameTable[ (int)se_id ], mb );
 		}
+	}
+
+	// SE再生（連続対応　列挙子　ピッチ指定）
+	public static void PlaySE(SE_ID se_id, GfMonoBehaviour mb, float pitch){
+		if( se_id != SE_ID.dummy ){
+			PlaySE( seNameTable[ (int)se_id ], mb, pitch );
+		}
+	}
+
+	// SE再生（ランダム選曲　列挙子）
+	public static void PlaySE(SE_ID se_id, GfMonoBehaviour mb, int max){
+		PlaySE( seNameTable[ (int)se_id ], mb, max );
 	}
 
 	//======================================================

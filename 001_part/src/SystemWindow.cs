@@ -150,7 +150,7 @@ public class SystemWindow : MessageWindowBase
 			else
 			{
 				//消さずに出す
-				SetNextMessage();
+				SetNextMessage(true);
 			}
 		}
 	}

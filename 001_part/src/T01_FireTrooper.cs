@@ -105,7 +105,7 @@ public class T01_FireTrooper : T_TrooperBase
 			case ACTION_STEP.WAIT:
 				if (isAnimeEnd())
 				{
-					SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE);
+					SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 					actionStep = ACTION_STEP.END;
 				}
 				break;
@@ -114,7 +114,7 @@ public class T01_FireTrooper : T_TrooperBase
 				// played.
 				if (wetLevel > 0)
 				{
-					SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE_END);
+					SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 					actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 					break;
 				}
@@ -141,11 +141,11 @@ public class T01_FireTrooper : T_TrooperBase
 					if (--AttackLoopCount > 0)
 					{
 						//ループ側の格好
-						SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE);
+						SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 					}
 					else
 					{
-						SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE_END);
+						SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 						actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 					}
 				}

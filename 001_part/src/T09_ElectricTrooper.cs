@@ -65,7 +65,7 @@ public class T09_ElectricTrooper : T_TrooperBase
 			case ACTION_STEP.WAIT:
 				if (isAnimeEnd())
 				{
-					SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE);
+					SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 
 					SoundControl.PlaySE("Enemy_Attack_12", this);
 
@@ -91,13 +91,13 @@ public class T09_ElectricTrooper : T_TrooperBase
 					if (--AttackLoopCount > 0)
 					{
 						//ループ側の格好
-						SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE);
+						SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 
 						SoundControl.PlaySE("Enemy_Attack_12", this);
 					}
 					else
 					{
-						SetAnimeByTable(Command.TABLE.ATTACK_1_2_POSE_END);
+						SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 						actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 					}
 				}

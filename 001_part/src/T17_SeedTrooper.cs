@@ -38,7 +38,7 @@ public class T17_SeedTrooper : T_BombTrooperBase
 
 		switch (tbl)
 		{
-		case CharacterBase.Command.TABLE.FLYING_REST_END:
+		case (Command.TABLE)TROOPER_TABLE.FOUND:
 			collider.isTrigger = false;
 			rigidbody.constraints &= ~RigidbodyConstraints.FreezePositionY;
 			// Setting the interval to zero lets it attack as soon as it comes out.

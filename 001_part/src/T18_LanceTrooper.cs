@@ -47,7 +47,7 @@ public class T18_LanceTrooper : T_TrooperBase {
 			if (isAnimeEnd()) {
 				AttackStart(null);
 				ResetRunSpeed();
-				SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_LOOP);
+				SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 				ActionStep = ACTION_STEP.END;
 			}
 			break;
@@ -66,7 +66,7 @@ public class T18_LanceTrooper : T_TrooperBase {
 			else {
 				AttackEnd();
 				
-				SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_END);
+				SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 				ActionStep = ACTION_STEP.JUMP_UPPER_INIT;
 			}
 			break;

@@ -177,7 +177,7 @@ public class T19_JetLancer : T_TrooperBase {
 			if (isAnimeEnd()) {
 				AttackStart(null);
 				ResetRunSpeed();
-				SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_LOOP);
+				SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 				ActionStep = ACTION_STEP.END;
 			}
 			break;
@@ -213,7 +213,7 @@ public class T19_JetLancer : T_TrooperBase {
 			if(PutEnemyY <= py2) {
 				py2 = PutEnemyY;
 				AttackEnd();
-				SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_END);
+				SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 				ActionStep = ACTION_STEP.JUMP_UPPER_WAIT;
 			}
 			// Upward motion is skipped under a ceiling, but horizontal running continues.

@@ -65,7 +65,7 @@ public class T_GunnerBase : T_TrooperBase {
 		case ACTION_STEP.WAIT:
 			if (isAnimeEnd()) {
 				// Loop Animation
-				SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_LOOP);
+				SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 				enemyShoot();
 				actionStep = ACTION_STEP.END;
 			}
@@ -75,11 +75,11 @@ public class T_GunnerBase : T_TrooperBase {
 				// Pre-decrement counts the shot already fired; AttackNum 3 gives shots on WAIT,
 				// then two more loops.
 				if(0 < --AttackLoopCount) {
-					SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_LOOP);
+					SetAnimeByTable(Command.TABLE.ATTACK_EX_LOOP);
 					enemyShoot();
 				}
 				else {
-					SetAnimeByTable((Command.TABLE)ACTION_TABLE.ATTACK_EX_END);
+					SetAnimeByTable(Command.TABLE.ATTACK_EX_END);
 					actionStep = ACTION_STEP.JUMP_KNOCKBACK_INIT;
 				}
 			}

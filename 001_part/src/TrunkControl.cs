@@ -515,7 +515,7 @@ public class TrunkControl : AnimeBase
 
 
 
-        const MainMenu.PREFAB BULLET = MainMenu.PREFAB.flyingWater;
+        const MainMenu.PREFAB BULLET = MainMenu.PREFAB.bulletWater;
         Vector3 tmp;
         if (!mode)
         {
@@ -553,7 +553,7 @@ public class TrunkControl : AnimeBase
         }
 
         //今生まれた水弾のレイヤー
-        MainMenu.SetLayer(water.gameObject, (int)Layer.SHOOTING);
+        MainMenu.SetLayer(water.gameObject, (int)CharacterBase.LAYER.PLAYER_ATTACK);
 
         //移動制御
         water.rigidbody.velocity = tmpRand;

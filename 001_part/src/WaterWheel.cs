@@ -47,7 +47,7 @@ public class WaterWheel : ButtonBase , EffectGimmickInterface{
 		//オブジェクトが回るようになったらSE
 		if( Mathf.Approximately( angleSpeed , 0f ) == false ){
 			//常に再生し続ける
-			TriggerEnter(ButtonBase.ButtonType.NORMAL);
+			TriggerEnter(ButtonType.NORMAL);
 			//鳴っていなかったら鳴らす (Hold)
 			if( AudioSourceLoop.isPlaying == false ){
 				// The loop starts only when it is not already playing, so it is never restarted on

@@ -4,6 +4,7 @@ using System;
 [Serializable]
 public partial class ptt_x_move : MonoBehaviour
 {
+	public GameObject CameraInTower;
 	public ptt_x_move()
 	{
 	}

@@ -4,6 +4,9 @@ using System;
 [Serializable]
 public partial class ptt_xy_move : MonoBehaviour
 {
+	public GameObject CameraInTower;
+	public float DifferenceX;
+	public float DifferenceY;
 	public ptt_xy_move()
 	{
 	}

@@ -4,6 +4,8 @@ using System;
 [Serializable]
 public partial class ptt_y_move : MonoBehaviour
 {
+	public GameObject CameraInTower;
+	public float Difference;
 	public ptt_y_move()
 	{
 	}
