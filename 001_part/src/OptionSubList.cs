@@ -18,7 +18,7 @@ public class OptionSubList : SbuListController
 		{
 			obj = Resources.Load("Prefabs/GUI/Option/SubListMenuSingle");
 		}
-		SubListMenu menu = AddMenu(label, obj);
+		SubListMenu menu = base.AddMenu(label, obj);
 		return menu;
 	}
 }

@@ -2,14 +2,26 @@
 // creates (the scene itself is not here), then runs frames through the engine stand-in's host API.
 // Standard input feeds the keys: one line a frame, KeyCode names separated by spaces, an empty line
 // a frame with no key. It stops at Application.Quit; after the end of the input it goes on with no
-// key until a level has loaded and nothing is pending (or IdleFrameCap frames have passed).
+// key until a level has loaded and nothing is pending (or IdleSecondsCap seconds have passed).
+// Frames run as fast as they can: the saves' file reads and writes finish in real time, so the
+// number of frames the boot takes varies from run to run.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
-	/// <summary>Frames run with no key after the end of the input before giving up.</summary>
-	const int IdleFrameCap = 36000;
+	/// <summary>Seconds (real time) of frames with no key after the end of the input before giving up.</summary>
+	const int IdleSecondsCap = 60;
+
+	/// <summary>
+	/// The project's Script Execution Order: AnimatorScript wakes before the scripts that call it in
+	/// their own Awake (FadeObject, SystemWindow, ListOnOff).
+	/// </summary>
+	public static void ApplyProjectSettings()
+	{
+		Host.ExecutionOrder["AnimatorScript"] = -100;
+	}
 
 	/// <summary>
 	/// Creates the boot scene's objects: the SoundManager prefab with its SoundControl (GameSetup
@@ -18,6 +30,7 @@ public static class Program
 	/// </summary>
 	public static void BuildBootScene()
 	{
+		ApplyProjectSettings();
 		SoundControl.Create();
 		GameObject pad = new GameObject( "GamePadControl" );
 		pad.AddComponent<GamePadControl>();
@@ -35,22 +48,23 @@ public static class Program
 	static int Main()
 	{
 		int levelsLoaded = 0;
-		Host.LevelLoading += name => { levelsLoaded++; Console.WriteLine( "level loaded: " + name ); };
+		Host.LevelLoading += name => { levelsLoaded++; Console.WriteLine( "level loaded: " + name + " (frame " + Time.frameCount + ")" ); };
 		Console.WriteLine( "data folder: " + Host.DataPath );
 		BuildBootScene();
 
 		bool inputEnded = false;
-		int idleFrames = 0;
+		var idleTime = new System.Diagnostics.Stopwatch();
 		while ( !Host.QuitRequested )
 		{
 			string line = inputEnded ? null : Console.ReadLine();
 			if ( line == null )
 			{
 				inputEnded = true;
+				idleTime.Start();
 				if ( IsSettled( levelsLoaded ) ) { break; }
-				if ( ++idleFrames > IdleFrameCap )
+				if ( idleTime.Elapsed.TotalSeconds > IdleSecondsCap )
 				{
-					Console.WriteLine( "stopped: nothing settled after " + IdleFrameCap + " frames with no input" );
+					Console.WriteLine( "stopped: nothing settled after " + IdleSecondsCap + " s with no input" );
 					return 1;
 				}
 				Host.SetKeys();
@@ -72,7 +86,7 @@ public static class Program
 			Host.Step();
 		}
 		Console.WriteLine( "ended at frame " + Time.frameCount + " in level \"" + Application.loadedLevelName + "\": screen "
-			+ Screen.width + "x" + Screen.height + ", BGM volume " + SoundControl.GetInstance.VolumeBGM + ", SE volume " + SoundControl.GetInstance.VolumeSE );
+			+ Screen.width + "x" + Screen.height + ", quality " + QualitySettings.GetQualityLevel() + ", BGM volume " + SoundControl.GetInstance.VolumeBGM + ", SE volume " + SoundControl.GetInstance.VolumeSE );
 		return 0;
 	}
 }

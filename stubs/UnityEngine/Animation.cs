@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Animator (Mecanim) and the legacy Animation as state holders.
 // There are no controller assets or curves: Play/CrossFade set the state, time grows over a placeholder length of 1 second.
+// The controller's data that menus wait on is set by a prefab description: the entry state, the state each one moves to when it ends, and the update mode.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -36,6 +37,12 @@ namespace UnityEngine {
 		static uint[] crcTable;
 
 		public float speed = 1f;
+		/// <summary>The controller's entry state, entered when nothing has played yet.</summary>
+		[SerializeField] string entryState;
+		/// <summary>"from>to": the state that follows a state once it has played to its end.</summary>
+		[SerializeField] string[] transitions;
+		/// <summary>AnimatorUpdateMode.UnscaledTime: runs while timeScale is 0.</summary>
+		[SerializeField] bool unscaledTime;
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 
@@ -62,6 +69,7 @@ namespace UnityEngine {
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
 			AnimatorStateInfo info;
+			if (layerIndex == 0 && !states.ContainsKey(0) && !string.IsNullOrEmpty(entryState)) Play(entryState, 0, 0f);
 			states.TryGetValue(layerIndex, out info);
 			return info;
 		}
@@ -81,23 +89,30 @@ namespace UnityEngine {
 				next.shortHash = StringToHash(shortName);
 				next.fullHash = StringToHash(layerName + "." + shortName);
 			}
-			AnimatorStateInfo current = GetCurrentAnimatorStateInfo(layer);
+			AnimatorStateInfo current;
+			states.TryGetValue(layer, out current);
 			if (float.IsNegativeInfinity(normalizedTime)) next.time = current.fullHash == next.fullHash ? current.time : 0f;
 			else next.time = normalizedTime * PlaceholderLength;
 			states[layer] = next;
 		}
 
-		/// <summary>Advances every layer's state time by deltaTime scaled by speed.</summary>
+		/// <summary>Advances every layer's state time by deltaTime scaled by speed; a state that has ended moves on by its transition.</summary>
 		public void Update(float deltaTime) {
+			GetCurrentAnimatorStateInfo(0);
 			List<int> layers = new List<int>(states.Keys);
 			foreach (int layer in layers) {
 				AnimatorStateInfo info = states[layer];
 				info.time += deltaTime * speed;
 				states[layer] = info;
+				if (info.time < PlaceholderLength || transitions == null) continue;
+				foreach (string transition in transitions) {
+					string[] fromTo = transition.Split('>');
+					if (info.IsName(fromTo[0])) { Play(fromTo[1], layer, (info.time - PlaceholderLength) / PlaceholderLength); break; }
+				}
 			}
 		}
 		internal override void EngineUpdate(float deltaTime) {
-			if (enabled) Update(deltaTime);
+			if (enabled) Update(unscaledTime ? Time.unscaledDeltaTime : deltaTime);
 		}
 
 		T GetParameter<T>(int id) {

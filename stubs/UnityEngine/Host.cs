@@ -30,6 +30,10 @@ namespace UnityEngine {
 		/// <summary>The project's Script Execution Order settings: script class name to order (default 0, lower first).
 		/// It orders Awake/OnEnable of objects waking together, and Start/Update/LateUpdate/FixedUpdate.</summary>
 		public static readonly Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
+		/// <summary>Stands in for the scene's colliders: when set, Physics.Raycast asks it (origin, direction, max distance, layer mask)
+		/// and a collider it returns is the hit, at the point and normal it gives. Null (the default): rays hit nothing.</summary>
+		public static RaycastAnswer Raycast;
+		public delegate Collider RaycastAnswer(Vector3 origin, Vector3 direction, float distance, int layerMask, out Vector3 point, out Vector3 normal);
 		/// <summary>Exceptions thrown by scripts (logged and skipped, as Unity does).</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -50,6 +54,7 @@ namespace UnityEngine {
 			Screen.Reset();
 			QualitySettings.Reset();
 			QuitRequested = false;
+			Raycast = null;
 			Errors.Clear();
 		}
 

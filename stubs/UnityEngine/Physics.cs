@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Rigidbody, colliders, joints and Physics.
-// Bodies move by their velocity and gravity at each fixed step; there is no collision detection, so rays hit nothing.
+// Bodies move by their velocity and gravity at each fixed step; there is no collision detection, so rays hit only what a test's Host.Raycast answers.
 using System;
 
 namespace UnityEngine {
@@ -13,11 +13,17 @@ namespace UnityEngine {
 
 	public static class Physics {
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-		/// <summary>Nothing is hit: the stand-in has no colliders in a physics scene.</summary>
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = -5) { return false; }
+		/// <summary>The stand-in has no colliders in a physics scene: a ray hits what Host.Raycast answers, else nothing.</summary>
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = -5) {
+			return Raycast(origin, direction, out RaycastHit hitInfo, distance, layerMask);
+		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = -5) {
 			hitInfo = new RaycastHit();
-			return false;
+			Collider hit = Host.Raycast == null ? null : Host.Raycast(origin, direction, distance, layerMask, out hitInfo.m_Point, out hitInfo.m_Normal);
+			if (hit == null) { hitInfo = new RaycastHit(); return false; }
+			hitInfo.m_Collider = hit;
+			hitInfo.m_Distance = (hitInfo.m_Point - origin).magnitude;
+			return true;
 		}
 	}
 

@@ -8,9 +8,12 @@ namespace UnityEngine {
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
+		/// <summary>Seconds of this frame not scaled by timeScale (for animators on unscaled time).</summary>
+		internal static float unscaledDeltaTime { get; private set; }
 
 		internal static void BeginFrame(float dt) {
 			frameCount++;
+			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}

@@ -16,7 +16,8 @@ public class BootTests
 		Host.LevelLoading += hook;
 		try {
 			Program.BuildBootScene();
-			for ( int i = 0; i < 3000 && !Program.IsSettled( levels.Count ); i++ ) { Host.Step(); }
+			// The saves' file reads and writes finish in real time, so the frame count varies.
+			for ( int i = 0; i < 100000 && !Program.IsSettled( levels.Count ); i++ ) { Host.Step(); }
 		} finally {
 			Host.LevelLoading -= hook;
 		}
@@ -38,7 +39,7 @@ public class BootTests
 			// The next boot reads the system save written here: a BGM volume of 80 comes back as 0.8.
 			GameSystem.systemSaveData.bgmVolume = 80;
 			GameSystem.instance.SaveSystemSaveRequest();
-			for ( int i = 0; i < 3000 && GameSystem.isSaveBusy; i++ ) { Host.Step(); }
+			for ( int i = 0; i < 100000 && GameSystem.isSaveBusy; i++ ) { Host.Step(); }
 			Assert.Equal( new[] { "Company_GF" }, Boot() );
 			Assert.Equal( 0.8f, SoundControl.GetInstance.VolumeBGM );
 		} finally {

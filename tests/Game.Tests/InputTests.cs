@@ -10,6 +10,8 @@ public class InputTests
 		Host.Reset();
 		Object.DestroyImmediate(GameSystem.instance);
 		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		// The pad keeps last frame's buttons in statics: a frame with no key clears what an earlier test held.
+		Host.Step();
 	}
 
 	[Fact]

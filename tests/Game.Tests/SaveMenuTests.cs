@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Saves through WindowsSaveManager, and the menus that change and write them.</summary>
+/// <summary>Saves through WindowsSaveManager, and the menus that change and write them: options, title and save slots, pause, result.</summary>
 public class SaveMenuTests : IDisposable
 {
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "save-tests-" + Guid.NewGuid().ToString("N"));
@@ -21,10 +24,14 @@ public class SaveMenuTests : IDisposable
 		if (Directory.Exists(dataPath)) { Directory.Delete(dataPath, true); }
 	}
 
-	/// <summary>Runs frames until the save manager has done every request.</summary>
+	/// <summary>
+	/// Runs frames until the save manager has done every request. Its stream reads and writes
+	/// complete on the thread pool, so the wait is in real time (10 s), a frame at least 1 ms.
+	/// </summary>
 	static void WaitSaves()
 	{
-		for (int frame = 0; frame < 600 && (frame == 0 || GameSystem.isSaveBusy); frame++) { Host.Step(); }
+		Stopwatch clock = Stopwatch.StartNew();
+		do { Host.Step(); Thread.Sleep(1); } while (GameSystem.isSaveBusy && clock.Elapsed.TotalSeconds < 10);
 		Assert.False(GameSystem.isSaveBusy);
 	}
 
@@ -104,6 +111,92 @@ public class SaveMenuTests : IDisposable
 		WaitSaves();
 		Assert.Equal(KeyCode.JoystickButton0, GameSystem.systemSaveData.inputInfo[(int)PAD_BUTTON_INDEX.B_R_DOWN].keyCode);
 		Assert.Equal(KeyCode.Z, GameSystem.systemSaveData.inputInfo[(int)PAD_BUTTON_INDEX.B_R_DOWN].defaultKeyCode);
+	}
+
+	/// <summary>One frame with the key held, then released.</summary>
+	static void Press(KeyCode key)
+	{
+		Host.SetKeys(key);
+		Host.Step();
+		Host.SetKeys();
+	}
+
+	[Fact]
+	public void SlotChosenOnTheTitleLoadsTheTutorial()
+	{
+		// Kept from the boot scene: the pad and the leaderboard source.
+		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		new GameObject("GameStatus").AddComponent<GameStatus>();
+		var levels = new List<string>();
+		Action<string> hook = levels.Add;
+		Host.LevelLoading += hook;
+		try {
+			// The title scene's objects, as a level hook adds them.
+			UnityEngine.Object.Instantiate(Resources.Load("Scenes/Title"));
+			Host.Run(180);
+			// Any key opens the menu; OK on Play opens the slots; Down and OK choose the second slot.
+			foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return }) {
+				Press(key);
+				Host.Run(150);
+			}
+			// The fade out, then the load scene.
+			for (int frame = 0; frame < 600 && levels.Count == 0; frame++) { Host.Step(); }
+		} finally {
+			Host.LevelLoading -= hook;
+		}
+		Assert.Equal(new[] { "Z0_S1_Tutorial" }, levels);
+		Assert.Equal(1, GameSystem.instance.currentSaveDataIndex);
+		Assert.True(GameSystem.instance.isGameStart);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void PauseMenuStopsTimeAndResumeRestoresIt()
+	{
+		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		// The HQ controller's own steps (camera, player) are not part of the pause: only its SetPause runs, as on START.
+		ControlRoom room = new GameObject("ControlRoom").AddComponent<ControlRoom>();
+		room.enabled = false;
+		Time.timeScale = 0.5f;
+		room.SetPause();
+		Assert.Equal(0f, Time.timeScale);
+
+		// The menu opens on unscaled time; Escape picks Resume, which closes it.
+		Host.Run(150);
+		Press(KeyCode.Escape);
+		Host.Run(90);
+		Assert.Equal(0.5f, Time.timeScale);
+		Assert.False(UnityEngine.Object.FindObjectOfType<PauseController>());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ResultScoreIsComputedAndWrittenToTheSlot()
+	{
+		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		GameSystem.globalData.currentWorld = 1;
+		GameSystem.globalData.currentStage = 0;
+		GameData game = GameSystem.gameData;
+		game.phantomPoint = 7;
+		game.gameTime = 83.47;
+		game.hostageSteps[0] = GameData.HOSTAGE_STEP.SAVED;
+		game.hostageSteps[1] = GameData.HOSTAGE_STEP.DEAD;
+		game.hostageSteps[2] = GameData.HOSTAGE_STEP.RIDING;
+		// Opened as GameControl does at the stage clear.
+		var result = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GUI/ResultUI"))).GetComponent<ResultController>();
+		new UIMonopoly().SetNextController(result);
+		// Opening, then a second each for the two new records.
+		Host.Run(240);
+		Press(KeyCode.Return);
+		Host.Run(2);
+
+		SaveData.Stage stage = GameSystem.saveData.stageSaveData[1, 0];
+		// Time 9000 - (83 s * 10 + 4 tenths), 2 hostages * 300, 7 phantom points * 10.
+		Assert.Equal(8836, stage.score);
+		Assert.Equal(2, stage.hostageCount);
+		Assert.Equal(7, stage.phantomPoint);
+		Assert.False(result.isEnabled);
+		Assert.Empty(Host.Errors);
 	}
 
 	static GameObject Child(GameObject parent, string name)

@@ -39,15 +39,23 @@ public class ShotTests
 	}
 
 	[Fact]
-	public void WaterShotFliesByItsVelocityAndEndsAtItsLife()
+	public void ShootKeyFiresWaterThatFliesByItsVelocityAndEndsAtItsLife()
 	{
-		Stage();
-		BulletWater water = Water( new Vector3( 12f, 0f, 0f ) );
-		Host.Run( 60 );
-		Assert.InRange( water.transform.position.x, 11.5f, 12.5f );
-		Host.Run( 9 * 60 - 10 );
+		PlayerControl player = CharacterTests.Stage();
+		Host.SetKeys( KeyCode.X );
+		Host.Step();
+		Host.Step();
+		Assert.Equal( TrunkControl.TRUNK_ORDER.SHOOT, player.Trunk.CurrentTrunkOrder );
+		BulletWater water = Object.FindObjectOfType<BulletWater>();
+		Assert.NotNull( water );
+		Host.SetKeys();
+		Vector3 from = water.transform.position, velocity = water.rigidbody.velocity;
+		Assert.True( velocity.x > 1f, "forward: " + velocity );
+		Host.Run( 30 );
+		Assert.InRange( water.transform.position.x - from.x, velocity.x * 0.5f - 0.1f, velocity.x * 0.5f + 0.1f );
+		Host.Run( 600 - 30 - 5 );
 		Assert.True( water );
-		Host.Run( 20 );
+		Host.Run( 10 );
 		Assert.False( water );
 		Assert.Empty( Host.Errors );
 	}
@@ -83,6 +91,7 @@ public class ShotTests
 		Host.SendMessage( water.gameObject, "OnTriggerEnter", shooter.gameObject.AddComponent<BoxCollider>() );
 		Host.Run( 2 );
 		Assert.True( water.transform.Find( "loop" ).gameObject.activeSelf );
+		Assert.Empty( Host.Errors );
 	}
 
 	[Fact]
@@ -124,5 +133,6 @@ public class ShotTests
 		Object.Destroy( shooter.gameObject );
 		Host.Run( 3 );
 		Assert.False( shot );
+		Assert.Empty( Host.Errors );
 	}
 }
