@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,8 +42,7 @@ public class InputTests
 		target.triggerObject = new[] { first, second };
 		target.controllerType = ActiveController.Type.Loop;
 		ButtonBase button = new GameObject("button").AddComponent<ButtonBase>();
-		typeof(ButtonBase).GetField("triggerObject", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(button, new[] { target.gameObject });
+		StageTests.Set(button, "triggerObject", new[] { target.gameObject });
 		Host.Step();
 		Assert.True(first.activeSelf);
 		Assert.False(second.activeSelf);

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static CharacterTests;
 
 /// <summary>Saves through WindowsSaveManager, and the menus that change and write them: options, title and save slots, pause, result.</summary>
 public class SaveMenuTests : IDisposable
@@ -88,8 +89,7 @@ public class SaveMenuTests : IDisposable
 	public void KeyBindingChangedInOptionsIsInReloadedSystemSave()
 	{
 		// A key-config row as the option list builds it.
-		GameObject list = new GameObject("KeyInputList"), row = new GameObject("KeyInputListMenu");
-		row.transform.parent = list.transform;
+		GameObject row = Child(new GameObject("KeyInputList"), "KeyInputListMenu");
 		Child(row, "text01").AddComponent<TextMesh>();
 		GameObject icon = Child(Child(row, "KeyIcon"), "root");
 		icon.AddComponent<Animator>();
@@ -197,12 +197,5 @@ public class SaveMenuTests : IDisposable
 		Assert.Equal(7, stage.phantomPoint);
 		Assert.False(result.isEnabled);
 		Assert.Empty(Host.Errors);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

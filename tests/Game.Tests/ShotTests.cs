@@ -41,6 +41,7 @@ public class ShotTests
 	[Fact]
 	public void ShootKeyFiresWaterThatFliesByItsVelocityAndEndsAtItsLife()
 	{
+		// X is SHOOT in the default key table; a water drop lives 10 s (600 frames).
 		PlayerControl player = CharacterTests.Stage();
 		Host.SetKeys( KeyCode.X );
 		Host.Step();

@@ -27,7 +27,8 @@ public class StageTests
 		Assert.Empty( Host.Errors );
 	}
 
-	static void Set( object target, string field, object value )
+	/// <summary>Sets a serialized field as the scene holds it, private or of a base class.</summary>
+	internal static void Set( object target, string field, object value )
 	{
 		for ( System.Type t = target.GetType(); t != null; t = t.BaseType )
 		{
