@@ -14,15 +14,14 @@ namespace Rev
 		/// </summary>
 		public bool notReflectVisibility;
 
-		AnimationState animeState;
 		bool visibilityApplied;
 
 		/// <summary>
 		/// アニメ設定
+		/// The models here carry no material animation, so nothing follows the state.
 		/// </summary>
 		public void SetAnime(AnimationState state)
 		{
-			animeState = state;
 		}
 
 		/// <summary>

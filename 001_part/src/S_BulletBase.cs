@@ -168,6 +168,14 @@ public class S_BulletBase : GfMonoBehaviour
 	{
 		return isHitBullet(other) && isHitTrumboDamage(other);
 	}
+
+	/// <summary>
+	/// キャラ以外の止まる物に、足元より上で当たったか(床は壁としない)
+	/// </summary>
+	protected bool isHitWall(GameObject other)
+	{
+		return damageCharacter == null && isHitBullet(other) && -0.2f < (hitPosition - transform.position).y;
+	}
 	#endregion
 
 	#region モデル
@@ -249,6 +257,18 @@ public class S_BulletBase : GfMonoBehaviour
 	protected void DamageCharacter()
 	{
 		damageCharacter.SetDamage(gameObject, AttackPower, transform.position, CharacterBase.BODY_DIR.PRESSED, CharacterBase.ATTACK_TYPE.NORMAL, false, false);
+	}
+
+	/// <summary>
+	/// HIT: 当たったキャラにダメージを与え、keepFlyingなら飛び続ける(消える弾はダメージなしで壊れる)
+	/// </summary>
+	protected void HitCharacter(bool keepFlying)
+	{
+		if(!isDisappear && !isNoDamege)
+		{
+			DamageCharacter();
+		}
+		actionStep = (keepFlying && !isDisappear) ? ACTION_STEP.FLYING : ACTION_STEP.BREAK;
 	}
 	#endregion
 

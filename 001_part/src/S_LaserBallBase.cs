@@ -112,11 +112,7 @@ public class S_LaserBallBase : S_BulletBase
 			}
 			break;
 		case ACTION_STEP.HIT:
-			if(!isDisappear && !isNoDamege)
-			{
-				DamageCharacter();
-			}
-			actionStep = (isDisappearWhenHitChar || isDisappear) ? ACTION_STEP.BREAK : ACTION_STEP.FLYING;
+			HitCharacter(!isDisappearWhenHitChar);
 			break;
 		case ACTION_STEP.BREAK:
 			rigidbody.velocity = Vector3.zero;

@@ -47,7 +47,7 @@ public class S_RollingBallBase : S_BulletBase
 			// 攻撃で壊せる玉は攻撃中なら壊れるだけ
 			actionStep = (isBreakByAttack && damageCharacter.isAttacking()) ? ACTION_STEP.BREAK : ACTION_STEP.HIT;
 		}
-		else if(damageCharacter == null && isHitBullet(other) && -0.2f < (hitPosition - transform.position).y)
+		else if(isHitWall(other))
 		{
 			// 壁に当たった
 			actionStep = ACTION_STEP.BREAK;
@@ -74,11 +74,7 @@ public class S_RollingBallBase : S_BulletBase
 			}
 			break;
 		case ACTION_STEP.HIT:
-			if(!isDisappear && !isNoDamege)
-			{
-				DamageCharacter();
-			}
-			actionStep = ACTION_STEP.BREAK;
+			HitCharacter(false);
 			break;
 		case ACTION_STEP.BREAK:
 			if(isBreakTypeRollingBall && !isDisappear)

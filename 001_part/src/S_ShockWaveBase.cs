@@ -38,7 +38,7 @@ public class S_ShockWaveBase : S_BulletBase
 		{
 			actionStep = ACTION_STEP.HIT;
 		}
-		else if(damageCharacter == null && isHitBullet(other) && -0.2f < (hitPosition - transform.position).y)
+		else if(isHitWall(other))
 		{
 			// 壁に当たった
 			CreateEffect(hitWallEffectObject, Quaternion.identity);
@@ -61,11 +61,7 @@ public class S_ShockWaveBase : S_BulletBase
 			break;
 		case ACTION_STEP.HIT:
 			// 当てても進み続ける
-			if(!isDisappear && !isNoDamege)
-			{
-				DamageCharacter();
-			}
-			actionStep = isDisappear ? ACTION_STEP.BREAK : ACTION_STEP.FLYING;
+			HitCharacter(true);
 			break;
 		case ACTION_STEP.BREAK:
 			Destroy(gameObject);

@@ -481,14 +481,7 @@ public class SoundControl : GfMonoBehaviour
 	}
 	
 	// SE再生（連続対応　列挙子）
-	public static void PlaySE(SE_ID se_id, GfMonoBehaviour mb){
-		if( se_id != SE_ID.dummy ){
-			PlaySE( seNameTable[ (int)se_id ], mb );
-		}
-	}
-
-	// SE再生（連続対応　列挙子　ピッチ指定）
-	public static void PlaySE(SE_ID se_id, GfMonoBehaviour mb, float pitch){
+	public static void PlaySE(SE_ID se_id, GfMonoBehaviour mb, float pitch = float.MaxValue){
 		if( se_id != SE_ID.dummy ){
 			PlaySE( seNameTable[ (int)se_id ], mb, pitch );
 		}

@@ -32,7 +32,10 @@ public class UIViewControl : GfMonoBehaviour
 	public GameObject UI2D { get; private set; }
 	public GameObject Effect2D { get; private set; }
 	/// <summary>True once the hostage icons have faded in, until they fade out again.</summary>
-	public bool IsInHostageIcon { get; private set; }
+	public bool IsInHostageIcon
+	{
+		get { return 0f < hostageIconTimer && hostageIconTimer <= hostageIconDispTime; }
+	}
 	#endregion
 
 	#region Awake, Update
@@ -72,7 +75,6 @@ public class UIViewControl : GfMonoBehaviour
 		if( 0f < hostageIconTimer )
 		{
 			hostageIconTimer -= Time.deltaTime;
-			IsInHostageIcon = ( 0f < hostageIconTimer && hostageIconTimer <= hostageIconDispTime );
 			if( hostageIconTimer <= 0f )
 			{
 				foreach( HostageIcon icon in hostageIcons ) { icon.SetOutHostageIcon(); }
@@ -102,7 +104,6 @@ public class UIViewControl : GfMonoBehaviour
 	public void ResetHud()
 	{
 		hostageIconTimer = 0f;
-		IsInHostageIcon = false;
 		foreach( HostageIcon icon in hostageIcons )
 		{
 			if( icon.gameObject.activeSelf ) { icon.Reset(); }

@@ -6,10 +6,9 @@ using UnityEngine;
 using antilunchbox;
 
 namespace antilunchbox {
-	/// <summary>A list of songs played one after the other, repeating; a level's connection starts when that level loads.</summary>
+	/// <summary>A list of songs played one after the other, repeating.</summary>
 	[System.Serializable]
 	public class SoundConnection {
-		public string level;
 		public List<AudioClip> soundsToPlay = new List<AudioClip>();
 	}
 }
@@ -17,10 +16,8 @@ namespace antilunchbox {
 public class SoundManager : MonoBehaviour {
 	static SoundManager instance;
 
-	/// <summary>The connections started by level name, as the SoundManager prefab lists them.</summary>
-	public List<SoundConnection> soundConnections = new List<SoundConnection>();
-	/// <summary>The sound effects known by name (listed by the prefab or added by SaveSFX).</summary>
-	public List<AudioClip> storedSFXs = new List<AudioClip>();
+	/// <summary>The sound effects known by name (added by SaveSFX).</summary>
+	readonly List<AudioClip> storedSFXs = new List<AudioClip>();
 	public bool isPaused;
 	float volumeMusic = 1f;
 	SoundConnection currentConnection;
@@ -32,8 +29,7 @@ public class SoundManager : MonoBehaviour {
 	/// <summary>The one SoundManager; one is made when none exists.</summary>
 	public static SoundManager Instance {
 		get {
-			if (!instance) instance = FindObjectOfType<SoundManager>();
-			if (!instance) instance = new GameObject("SoundManager").AddComponent<SoundManager>();
+			if (!exists()) instance = new GameObject("SoundManager").AddComponent<SoundManager>();
 			return instance;
 		}
 	}
@@ -51,15 +47,6 @@ public class SoundManager : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 	}
 
-	void OnLevelWasLoaded(int level) {
-		if (instance != this) return;
-		foreach (SoundConnection connection in soundConnections)
-			if (connection.level == Application.loadedLevelName) {
-				PlayConnection(connection);
-				return;
-			}
-	}
-
 	/// <summary>The music moves on to the next song of the connection when a song ends, except while paused.</summary>
 	void Update() {
 		if (!musicPlaying || isPaused || currentConnection == null || currentConnection.soundsToPlay.Count == 0) return;
@@ -71,7 +58,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	public static SoundConnection CreateSoundConnection(string lvl, params AudioClip[] songsToPlay) {
-		return new SoundConnection { level = lvl, soundsToPlay = new List<AudioClip>(songsToPlay) };
+		return new SoundConnection { soundsToPlay = new List<AudioClip>(songsToPlay) };
 	}
 	public static void PlayConnection(SoundConnection sc) {
 		SoundManager m = Instance;

@@ -13,7 +13,7 @@ namespace UnityEngine {
 	public class AnimationClip : Object {
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -120,39 +120,35 @@ namespace UnityEngine {
 			return parameters.TryGetValue(id, out value) && value is T ? (T)value : default(T);
 		}
 		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
 		public float GetFloat(string name) { return GetParameter<float>(StringToHash(name)); }
-		public float GetFloat(int id) { return GetParameter<float>(id); }
 		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { parameters[id] = value; }
 		public int GetInteger(string name) { return GetParameter<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return GetParameter<int>(id); }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { parameters[id] = value; }
 		public bool GetBool(string name) { return GetParameter<bool>(StringToHash(name)); }
-		public bool GetBool(int id) { return GetParameter<bool>(id); }
 		/// <summary>A trigger stays set until reset: with no controller no transition consumes it.</summary>
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { parameters[id] = true; }
 		public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
-		public void ResetTrigger(int id) { parameters[id] = false; }
 	}
 
 	public sealed class AnimationState : TrackedReference {
 		internal bool enabled;
-		internal WrapMode wrapMode = WrapMode.Default;
 		internal AnimationState(string name) { this.name = name; }
-		public string name { get; set; }
+		public string name { get; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
 		public int layer { get; set; }
 		public float length { get { return Animator.PlaceholderLength; } }
+		internal void Stop() {
+			enabled = false;
+			time = 0f;
+		}
 	}
 
 	public sealed class Animation : Behaviour {
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public bool animatePhysics;
+		/// <summary>The game sets only Default and Once: every clip ends at its length.</summary>
 		public WrapMode wrapMode = WrapMode.Default;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
@@ -185,10 +181,7 @@ namespace UnityEngine {
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer) {
 			AnimationState target = this[animation];
 			foreach (AnimationState state in states.Values) {
-				if (state != target && (mode == PlayMode.StopAll || state.layer == target.layer)) {
-					state.enabled = false;
-					state.time = 0f;
-				}
+				if (state != target && (mode == PlayMode.StopAll || state.layer == target.layer)) state.Stop();
 			}
 			if (!target.enabled) {
 				target.enabled = true;
@@ -199,13 +192,9 @@ namespace UnityEngine {
 		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation, mode); }
 
 		public void Stop() {
-			foreach (AnimationState state in states.Values) { state.enabled = false; state.time = 0f; }
+			foreach (AnimationState state in states.Values) state.Stop();
 		}
-		public void Stop(string name) {
-			AnimationState state = this[name];
-			state.enabled = false;
-			state.time = 0f;
-		}
+		public void Stop(string name) { this[name].Stop(); }
 		public void Rewind() {
 			foreach (AnimationState state in states.Values) state.time = 0f;
 		}
@@ -218,12 +207,7 @@ namespace UnityEngine {
 			foreach (AnimationState state in states.Values) {
 				if (!state.enabled) continue;
 				state.time += deltaTime * state.speed;
-				WrapMode mode = state.wrapMode != WrapMode.Default ? state.wrapMode : wrapMode;
-				if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) continue;
-				if (state.time >= state.length || state.time < 0f) {
-					state.enabled = false;
-					state.time = 0f;
-				}
+				if (state.time >= state.length || state.time < 0f) state.Stop();
 			}
 		}
 	}

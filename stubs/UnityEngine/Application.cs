@@ -33,7 +33,6 @@ namespace UnityEngine {
 		const int DefaultWidth = 1280, DefaultHeight = 720;
 		public static int width { get; private set; } = DefaultWidth;
 		public static int height { get; private set; } = DefaultHeight;
-		public static bool fullScreen { get; private set; }
 		/// <summary>The monitor's modes, smallest first.</summary>
 		public static Resolution[] resolutions {
 			get {
@@ -41,10 +40,10 @@ namespace UnityEngine {
 					new Resolution { width = 1600, height = 900 }, new Resolution { width = 1920, height = 1080 } };
 			}
 		}
+		/// <summary>The window mode is not kept: nothing reads it back.</summary>
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 		internal static void Reset() { SetResolution(DefaultWidth, DefaultHeight, false); }
 	}

@@ -3,7 +3,7 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Plugins")]
 
 namespace UnityEngine {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
 
 	public class AudioClip : Object {
 		internal const float PlaceholderLength = 1f;

@@ -104,13 +104,16 @@ namespace UnityEngine {
 				return d;
 			}
 			if ((t.Namespace ?? "").StartsWith("System")) return value;
-			object copy;
-			if (engine) copy = memberwiseClone.Invoke(value, null);
-			else copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+			object copy = engine ? memberwiseClone.Invoke(value, null) : New(t);
 			map[value] = copy;
 			CopyFields(value, copy, map, engine);
 			return copy;
+		}
+
+		/// <summary>A new object of the type by its parameterless constructor (private ones too), else one with no constructor run.</summary>
+		internal static object New(Type t) {
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace UnityEngine {
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public bool activeSelf { get { return active; } }
-		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		internal bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) {
 			if (active == value) return;
 			bool was = activeInHierarchy;
@@ -43,7 +43,7 @@ namespace UnityEngine {
 			components.Add(c);
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type) {
+		internal Component AddComponent(Type type) {
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (inScene) Host.Wake(c);

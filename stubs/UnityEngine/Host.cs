@@ -66,7 +66,7 @@ namespace UnityEngine {
 			RunStarts();
 			fixedTimeLeft += Time.deltaTime;
 			float frameDelta = Time.deltaTime, fixedDelta = Time.fixedDeltaTime;
-			while (fixedDelta > 0f && fixedTimeLeft >= fixedDelta - 1e-6f) {
+			while (fixedTimeLeft >= fixedDelta - 1e-6f) {
 				fixedTimeLeft -= fixedDelta;
 				Time.deltaTime = fixedDelta;
 				foreach (Component c in ActiveComponents()) c.EngineFixedUpdate(fixedDelta);
@@ -157,23 +157,24 @@ namespace UnityEngine {
 		/// <summary>OnDisable and OnDestroy, then the object (a game object with its children) equals null.</summary>
 		internal static void DestroyNow(Object obj) {
 			if (obj.destroyed || obj is Transform) return;
-			if (obj is GameObject go) {
-				var tree = go.ComponentsInChildren(true).ToList();
-				foreach (MonoBehaviour mb in tree.OfType<MonoBehaviour>()) if (mb.enableSent) { mb.enableSent = false; Send(mb, "OnDisable"); }
-				foreach (MonoBehaviour mb in tree.OfType<MonoBehaviour>()) if (mb.awoken) Send(mb, "OnDestroy");
-				go.transform.SetParentRaw(null);
-				MarkDestroyed(go);
-			} else if (obj is Component c) {
-				var mb = c as MonoBehaviour;
-				if (mb != null && mb.enableSent) { mb.enableSent = false; Send(mb, "OnDisable"); }
-				if (mb != null && mb.awoken) Send(mb, "OnDestroy");
-				c.gameObject.components.Remove(c);
-				c.destroyed = true;
-				coroutines.RemoveAll(co => co.owner == c);
-			} else {
+			var go = obj as GameObject;
+			var c = obj as Component;
+			if (go == null && c == null) {
 				Send(obj, "OnDisable");
 				Send(obj, "OnDestroy");
 				obj.destroyed = true;
+				return;
+			}
+			var scripts = (go != null ? go.ComponentsInChildren(true) : new[] { c }).OfType<MonoBehaviour>().ToList();
+			foreach (MonoBehaviour mb in scripts) if (mb.enableSent) { mb.enableSent = false; Send(mb, "OnDisable"); }
+			foreach (MonoBehaviour mb in scripts) if (mb.awoken) Send(mb, "OnDestroy");
+			if (go != null) {
+				go.transform.SetParentRaw(null);
+				MarkDestroyed(go);
+			} else {
+				c.gameObject.components.Remove(c);
+				c.destroyed = true;
+				coroutines.RemoveAll(co => co.owner == c);
 			}
 		}
 		static void MarkDestroyed(GameObject go) {

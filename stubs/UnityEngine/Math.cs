@@ -20,21 +20,8 @@ namespace UnityEngine {
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(params float[] values) {
-			if (values.Length == 0) return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-			return m;
-		}
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Max(params float[] values) {
-			if (values.Length == 0) return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-			return m;
-		}
 		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
@@ -53,9 +40,7 @@ namespace UnityEngine {
 			return d;
 		}
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity) {
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
+			float deltaTime = Time.deltaTime;
 			smoothTime = Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float x = omega * deltaTime;
@@ -75,11 +60,8 @@ namespace UnityEngine {
 			return output;
 		}
 		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity) {
-			return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
 			target = current + DeltaAngle(current, target);
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed);
 		}
 	}
 
@@ -172,9 +154,7 @@ namespace UnityEngine {
 			return v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
 		}
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity) {
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
+			float deltaTime = Time.deltaTime;
 			smoothTime = Mathf.Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float x = omega * deltaTime;
@@ -216,10 +196,6 @@ namespace UnityEngine {
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
 		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-		internal static Quaternion Inverse(Quaternion q) {
-			float n = Dot(q, q);
-			return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : q;
-		}
 		internal static float Angle(Quaternion a, Quaternion b) {
 			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
 			return dot > 1f - 1E-06f ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
@@ -230,7 +206,8 @@ namespace UnityEngine {
 			float s = Mathf.Sin(half);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(half));
 		}
-		Quaternion Normalized() {
+		/// <summary>Unit length; an all-zero quaternion (default(Quaternion)) counts as no rotation.</summary>
+		internal Quaternion Normalized() {
 			float n = Mathf.Sqrt(Dot(this, this));
 			return n < 1E-06f ? identity : new Quaternion(x / n, y / n, z / n, w / n);
 		}
@@ -345,7 +322,8 @@ namespace UnityEngine {
 	}
 
 	public struct Matrix4x4 {
-		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
+		public float m00, m10, m20, m01, m11;
+		internal float m30, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
 
 		internal float this[int row, int col] {
 			get {
@@ -390,13 +368,6 @@ namespace UnityEngine {
 		}
 		public Vector3 MultiplyVector(Vector3 v) {
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-		internal static Matrix4x4 Multiply(Matrix4x4 a, Matrix4x4 b) {
-			Matrix4x4 m = new Matrix4x4();
-			for (int r = 0; r < 4; r++)
-				for (int c = 0; c < 4; c++)
-					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
-			return m;
 		}
 		/// <summary>The inverse by Gauss-Jordan elimination (a singular matrix gives the zero matrix).</summary>
 		internal static Matrix4x4 Inverse(Matrix4x4 m) {

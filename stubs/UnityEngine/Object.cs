@@ -50,7 +50,7 @@ namespace UnityEngine {
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
 		/// <summary>Live objects of the given type: ScriptableObjects made at run time, active game objects and their components (no assets).</summary>
-		public static Object[] FindObjectsOfType(Type type) {
+		internal static Object[] FindObjectsOfType(Type type) {
 			var found = new List<Object>();
 			found.AddRange(Host.LooseObjects().Where(type.IsInstanceOfType));
 			foreach (GameObject go in Host.SceneObjects())

@@ -8,7 +8,7 @@ namespace UnityEngine {
 		None = 0,
 		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
 		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
+		FreezePosition = 14, FreezeRotation = 112,
 	}
 
 	public static class Physics {
@@ -32,9 +32,9 @@ namespace UnityEngine {
 		internal Vector3 m_Point, m_Normal;
 		internal float m_Distance;
 		public Collider collider { get { return m_Collider; } }
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public Vector3 point { get { return m_Point; } }
+		public Vector3 normal { get { return m_Normal; } }
+		public float distance { get { return m_Distance; } }
 	}
 
 	public struct ContactPoint {
@@ -137,7 +137,6 @@ namespace UnityEngine {
 	}
 
 	public struct JointLimits {
-		public float min;
 		public float max;
 	}
 

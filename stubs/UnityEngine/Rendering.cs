@@ -16,13 +16,12 @@ namespace UnityEngine {
 
 	public class MovieTexture : Texture {
 		public bool loop;
-		internal bool playing;
-		public void Play() { playing = true; }
+		/// <summary>Nothing is shown: the movie has no frames here.</summary>
+		public void Play() { }
 	}
 
 	public class Material : Object {
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		/// <summary>The renderer's own copy, named as Unity names it.</summary>
@@ -30,7 +29,6 @@ namespace UnityEngine {
 			Material copy = new Material();
 			copy.name = name + " (Instance)";
 			copy.colors = new Dictionary<string, Color>(colors);
-			copy.floats = new Dictionary<string, float>(floats);
 			copy.textures = new Dictionary<string, Texture>(textures);
 			return copy;
 		}
@@ -42,7 +40,8 @@ namespace UnityEngine {
 		/// <summary>A colour never set reads white, the default of the usual shaders.</summary>
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+		/// <summary>No shader reads it: nothing is drawn.</summary>
+		public void SetFloat(string propertyName, float value) { }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 	}
 
@@ -140,8 +139,7 @@ namespace UnityEngine {
 		public RenderTexture targetTexture;
 		/// <summary>Set by a prefab's fields; a camera is perspective by default.</summary>
 		bool orthographic = false;
-		float nearClipPlane = 0.3f;
-		float farClipPlane = 1000f;
+		const float NearClipPlane = 0.3f, FarClipPlane = 1000f;
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main {
@@ -161,8 +159,8 @@ namespace UnityEngine {
 			Vector3 local = Matrix4x4.Inverse(Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, 1f))).MultiplyPoint(position);
 			float w = pixelWidth, h = pixelHeight, aspect = w / h;
 			Matrix4x4 projection = orthographic
-				? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
-				: Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+				? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, NearClipPlane, FarClipPlane)
+				: Matrix4x4.Perspective(fieldOfView, aspect, NearClipPlane, FarClipPlane);
 			Vector3 ndc = projection.MultiplyPoint(new Vector3(local.x, local.y, -local.z));
 			return new Vector3(rect.x * TargetWidth + (ndc.x + 1f) * 0.5f * w, rect.y * TargetHeight + (ndc.y + 1f) * 0.5f * h, local.z);
 		}
@@ -172,15 +170,15 @@ namespace UnityEngine {
 		public float duration = 5f;
 		public bool enableEmission = true;
 		bool loop = true;
-		bool playOnAwake = true;
 		bool playing, paused, started;
 		float time;
 
 		public bool isPlaying { get { Begin(); return playing; } }
+		/// <summary>A system plays on its own from its first frame (Unity's playOnAwake).</summary>
 		void Begin() {
 			if (started) return;
 			started = true;
-			playing = playOnAwake;
+			playing = true;
 		}
 		/// <summary>Starts, or goes on after Simulate paused it.</summary>
 		public void Play(bool withChildren = true) {

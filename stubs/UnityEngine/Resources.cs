@@ -133,8 +133,7 @@ namespace UnityEngine {
 				if (ctor == null) throw new InvalidDataException("no " + t.Name + " from " + floats.Length + " numbers");
 				return ctor.Invoke(floats);
 			}
-			object obj = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
-				? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
+			object obj = Cloner.New(t);
 			SetMembers(obj, v, root);
 			return obj;
 		}

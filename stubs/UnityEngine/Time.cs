@@ -3,7 +3,7 @@ namespace UnityEngine {
 	public static class Time {
 		/// <summary>Seconds of this frame, scaled by timeScale (fixedDeltaTime inside FixedUpdate).</summary>
 		public static float deltaTime { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		/// <summary>Scaled seconds since the start, at the beginning of this frame.</summary>
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
@@ -19,7 +19,6 @@ namespace UnityEngine {
 		}
 		internal static void Reset() {
 			deltaTime = 0f;
-			fixedDeltaTime = 0.02f;
 			time = 0f;
 			frameCount = 0;
 			timeScale = 1f;

@@ -12,17 +12,17 @@ namespace UnityEngine {
 		Vector3 localScl = Vector3.one;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = Normalized(value); } }
+		public Quaternion localRotation { get { return localRot; } set { localRot = value.Normalized(); } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		internal Vector3 lossyScale { get { return parent == null ? localScl : Mul(parent.lossyScale, localScl); } }
+		internal Vector3 lossyScale { get { return parent == null ? localScl : Vector3.Scale(parent.lossyScale, localScl); } }
 
 		public Vector3 position {
-			get { return parent == null ? localPos : parent.position + parent.rotation * Mul(parent.lossyScale, localPos); }
+			get { return parent == null ? localPos : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, localPos); }
 			set { localPos = parent == null ? value : Div(Inverse(parent.rotation) * (value - parent.position), parent.lossyScale); }
 		}
 		public Quaternion rotation {
 			get { return parent == null ? localRot : parent.rotation * localRot; }
-			set { localRot = parent == null ? Normalized(value) : Inverse(parent.rotation) * Normalized(value); }
+			set { localRot = parent == null ? value.Normalized() : Inverse(parent.rotation) * value.Normalized(); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
@@ -68,14 +68,8 @@ namespace UnityEngine {
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z)); }
 		static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-		/// <summary>Unit length; an all-zero quaternion (default(Quaternion)) counts as no rotation.</summary>
-		internal static Quaternion Normalized(Quaternion q) {
-			float len = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return len < 1e-6f ? Quaternion.identity : new Quaternion(q.x / len, q.y / len, q.z / len, q.w / len);
-		}
 	}
 }

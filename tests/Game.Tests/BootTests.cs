@@ -11,17 +11,23 @@ public class BootTests
 	static List<string> Boot()
 	{
 		Host.Reset();
+		List<string> levels = LevelsLoadedDuring( loaded =>
+		{
+			Program.BuildBootScene();
+			// The saves' file reads and writes finish in real time, so the frame count varies.
+			for ( int i = 0; i < 100000 && !Program.IsSettled( loaded.Count ); i++ ) { Host.Step(); }
+		} );
+		Assert.Empty( Host.Errors );
+		return levels;
+	}
+
+	/// <summary>The levels whose load completes while <paramref name="run"/> runs (it sees them as they come).</summary>
+	internal static List<string> LevelsLoadedDuring( Action<List<string>> run )
+	{
 		var levels = new List<string>();
 		Action<string> hook = levels.Add;
 		Host.LevelLoading += hook;
-		try {
-			Program.BuildBootScene();
-			// The saves' file reads and writes finish in real time, so the frame count varies.
-			for ( int i = 0; i < 100000 && !Program.IsSettled( levels.Count ); i++ ) { Host.Step(); }
-		} finally {
-			Host.LevelLoading -= hook;
-		}
-		Assert.Empty( Host.Errors );
+		try { run( levels ); } finally { Host.LevelLoading -= hook; }
 		return levels;
 	}
 
@@ -39,7 +45,7 @@ public class BootTests
 			// The next boot reads the system save written here: a BGM volume of 80 comes back as 0.8.
 			GameSystem.systemSaveData.bgmVolume = 80;
 			GameSystem.instance.SaveSystemSaveRequest();
-			for ( int i = 0; i < 100000 && GameSystem.isSaveBusy; i++ ) { Host.Step(); }
+			SaveMenuTests.WaitSaves();
 			Assert.Equal( new[] { "Company_GF" }, Boot() );
 			Assert.Equal( 0.8f, SoundControl.GetInstance.VolumeBGM );
 		} finally {

@@ -29,7 +29,7 @@ public class SaveMenuTests : IDisposable
 	/// Runs frames until the save manager has done every request. Its stream reads and writes
 	/// complete on the thread pool, so the wait is in real time (10 s), a frame at least 1 ms.
 	/// </summary>
-	static void WaitSaves()
+	internal static void WaitSaves()
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		do { Host.Step(); Thread.Sleep(1); } while (GameSystem.isSaveBusy && clock.Elapsed.TotalSeconds < 10);
@@ -127,10 +127,7 @@ public class SaveMenuTests : IDisposable
 		// Kept from the boot scene: the pad and the leaderboard source.
 		new GameObject("GamePadControl").AddComponent<GamePadControl>();
 		new GameObject("GameStatus").AddComponent<GameStatus>();
-		var levels = new List<string>();
-		Action<string> hook = levels.Add;
-		Host.LevelLoading += hook;
-		try {
+		List<string> levels = BootTests.LevelsLoadedDuring(loaded => {
 			// The title scene's objects, as a level hook adds them.
 			UnityEngine.Object.Instantiate(Resources.Load("Scenes/Title"));
 			Host.Run(180);
@@ -140,10 +137,8 @@ public class SaveMenuTests : IDisposable
 				Host.Run(150);
 			}
 			// The fade out, then the load scene.
-			for (int frame = 0; frame < 600 && levels.Count == 0; frame++) { Host.Step(); }
-		} finally {
-			Host.LevelLoading -= hook;
-		}
+			for (int frame = 0; frame < 600 && loaded.Count == 0; frame++) { Host.Step(); }
+		});
 		Assert.Equal(new[] { "Z0_S1_Tutorial" }, levels);
 		Assert.Equal(1, GameSystem.instance.currentSaveDataIndex);
 		Assert.True(GameSystem.instance.isGameStart);
