@@ -71,7 +71,7 @@ public class M05_Barricade : EnemyBase {
 			}
 		}
 		//SEを変更
-		enemySeNameTable [(int)CharacterBase.Command.TABLE.DEAD] = "Break_Metal02";
+		enemySeNameTable [(int)SE_TABLE.SE_DEAD] = "Break_Metal02";
 	}
 	
 	protected override void SetAnimeParameter(CharacterBase.Command.TABLE tbl){

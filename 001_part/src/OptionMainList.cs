@@ -607,15 +607,16 @@ public class OptionMainList : SelectorUI
 
 		if (bgmSlider)
 		{
-			// The default volume is 50 on the 0..100 scale. Only the sound level is set here;
-			// bgmVolume and seVolume in the save data are not written.
+			// The default volume is 50 on the 0..100 scale.
 			bgmSlider.SetValue(50);
 			SoundControl.GetInstance.VolumeBGM = bgmSlider.value / 100.0f;
+			systemSaveData.bgmVolume = bgmSlider.value;
 		}
 		if (seSlider)
 		{
 			seSlider.SetValue(50);
 			SoundControl.GetInstance.VolumeSE = seSlider.value / 100.0f;
+			systemSaveData.seVolume = seSlider.value;
 		}
 
 		if (keyInputList)

@@ -124,6 +124,7 @@ public class SoundControl : GfMonoBehaviour
 		}
 		set{
 			volumeBGM = value;
+			SoundManager.SetVolumeMusic( value );
 		}
 	}
 

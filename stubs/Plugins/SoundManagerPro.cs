@@ -16,8 +16,8 @@ namespace antilunchbox {
 public class SoundManager : MonoBehaviour {
 	static SoundManager instance;
 
-	/// <summary>The sound effects known by name (added by SaveSFX).</summary>
-	readonly List<AudioClip> storedSFXs = new List<AudioClip>();
+	/// <summary>The sound effects known by name (the prefab's list, and those added by SaveSFX).</summary>
+	[SerializeField] List<AudioClip> storedSFXs = new List<AudioClip>();
 	public bool isPaused;
 	float volumeMusic = 1f;
 	SoundConnection currentConnection;
@@ -97,14 +97,15 @@ public class SoundManager : MonoBehaviour {
 	/// <summary>Plays the named effect on a new source at location (removed when it ends); null when the name is unknown.</summary>
 	public static AudioSource PlaySFX(string clipName, bool looping, float delay, float volume, float pitch, Vector3 location) {
 		AudioClip clip = Instance.Find(clipName);
-		return clip ? PlayAt(clip, looping, location) : null;
+		return clip ? PlayAt(clip, looping, volume, location) : null;
 	}
-	/// <summary>Plays the named effect on the given source.</summary>
+	/// <summary>Plays the named effect on the given source at that volume.</summary>
 	public static AudioSource PlaySFX(AudioSource aS, string clipName, bool looping, float delay, float volume, float pitch) {
 		AudioClip clip = Instance.Find(clipName);
 		if (!clip || !aS) return null;
 		aS.clip = clip;
 		aS.loop = looping;
+		aS.volume = volume;
 		aS.Play();
 		return aS;
 	}
@@ -116,19 +117,20 @@ public class SoundManager : MonoBehaviour {
 		SoundManager m = Instance;
 		AudioSource last;
 		if (!clip || (m.cappedSources.TryGetValue(cappedID, out last) && last && last.isPlaying)) return null;
-		return m.cappedSources[cappedID] = PlayAt(clip, false, m.transform.position);
+		return m.cappedSources[cappedID] = PlayAt(clip, false, volume, m.transform.position);
 	}
 	/// <summary>Ends the source's sound (the fade is not heard, so it stops at once).</summary>
 	public static void CrossOut(float duration, AudioSource source) {
 		if (source) source.Stop();
 	}
 
-	static AudioSource PlayAt(AudioClip clip, bool looping, Vector3 location) {
+	static AudioSource PlayAt(AudioClip clip, bool looping, float volume, Vector3 location) {
 		GameObject go = new GameObject("SFX-[" + clip.name + "]");
 		go.transform.position = location;
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.clip = clip;
 		source.loop = looping;
+		source.volume = volume;
 		source.Play();
 		if (!looping) Destroy(go, AudioClip.PlaceholderLength);
 		return source;

@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine: Animator (Mecanim) and the legacy Animation as state holders.
-// There are no controller assets or curves: Play/CrossFade set the state, time grows over a placeholder length of 1 second.
-// The controller's data that menus wait on is set by a prefab description: the entry state, the state each one moves to when it ends, and the update mode.
+// There are no controller assets or curves: Play/CrossFade set the state, time grows over a placeholder length of 1 second
+// (a legacy clip given by a scene or prefab has its own length and wrap mode: Loop, PingPong and ClampForever play on).
+// What a controller asset would hold is set by a prefab description: layer names, the entry state, transitions (at a state's end,
+// or on a bool or trigger), animation events (sent as messages when a state's time passes theirs), and the update mode.
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine {
 	public abstract class TrackedReference {
@@ -10,10 +13,13 @@ namespace UnityEngine {
 		public static bool operator !=(TrackedReference x, TrackedReference y) { return !ReferenceEquals(x, y); }
 	}
 
+	/// <summary>A clip's length and wrap mode as a scene or prefab gives them (a placeholder of 1 second, Default, when not given).</summary>
 	public class AnimationClip : Object {
+		public float length { get; internal set; } = Animator.PlaceholderLength;
+		public WrapMode wrapMode { get; set; }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -23,7 +29,7 @@ namespace UnityEngine {
 		/// <summary>The hash of "Layer.State", as Unity 4 gives it.</summary>
 		public int nameHash { get { return fullHash; } }
 		public float normalizedTime { get { return time / Animator.PlaceholderLength; } }
-		/// <summary>True for the state's name alone or with its layer ("Base Layer.idle").</summary>
+		/// <summary>True for the state's name alone or with its layer ("Base.idle").</summary>
 		public bool IsName(string name) {
 			int hash = Animator.StringToHash(name);
 			return hash == fullHash || hash == shortHash;
@@ -32,19 +38,24 @@ namespace UnityEngine {
 
 	public class Animator : Behaviour {
 		internal const float PlaceholderLength = 1f;
-		const string BaseLayer = "Base Layer";
 		static readonly Dictionary<int, string> hashedNames = new Dictionary<int, string>();
 		static uint[] crcTable;
 
 		public float speed = 1f;
-		/// <summary>The controller's entry state, entered when nothing has played yet.</summary>
+		/// <summary>The controller's layer names (the game names its base layer "Base").</summary>
+		[SerializeField] string[] layers = { "Base" };
+		/// <summary>The controller's entry state, entered on each layer where nothing has played yet.</summary>
 		[SerializeField] string entryState;
-		/// <summary>"from>to": the state that follows a state once it has played to its end.</summary>
+		/// <summary>"from>to": the state that follows a state once it has played to its end; "from>to:p" as soon as the bool or
+		/// trigger p is set (the trigger is then reset); "from>to:!p" as soon as the bool p is false.</summary>
 		[SerializeField] string[] transitions;
+		/// <summary>"state@time>Method" or "state@time>Method(arg)": an animation event, sent to the object's scripts when the state's time passes time.</summary>
+		[SerializeField] string[] events;
 		/// <summary>AnimatorUpdateMode.UnscaledTime: runs while timeScale is 0.</summary>
 		[SerializeField] bool unscaledTime;
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		readonly HashSet<int> triggers = new HashSet<int>();
 
 		/// <summary>Unity's hash of a state or parameter name (CRC-32).</summary>
 		public static int StringToHash(string name) {
@@ -64,12 +75,12 @@ namespace UnityEngine {
 			return hash;
 		}
 
-		public int layerCount { get { return 1; } }
-		public string GetLayerName(int layerIndex) { return layerIndex == 0 ? BaseLayer : string.Empty; }
+		public int layerCount { get { return layers.Length; } }
+		public string GetLayerName(int layerIndex) { return layerIndex < layers.Length ? layers[layerIndex] : string.Empty; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
 			AnimatorStateInfo info;
-			if (layerIndex == 0 && !states.ContainsKey(0) && !string.IsNullOrEmpty(entryState)) Play(entryState, 0, 0f);
+			if (layerIndex < layers.Length && !states.ContainsKey(layerIndex) && !string.IsNullOrEmpty(entryState)) Play(entryState, layerIndex, 0f);
 			states.TryGetValue(layerIndex, out info);
 			return info;
 		}
@@ -96,18 +107,32 @@ namespace UnityEngine {
 			states[layer] = next;
 		}
 
-		/// <summary>Advances every layer's state time by deltaTime scaled by speed; a state that has ended moves on by its transition.</summary>
+		/// <summary>Advances every layer's state time by deltaTime scaled by speed, sends the events passed, and takes the first transition that holds.</summary>
 		public void Update(float deltaTime) {
-			GetCurrentAnimatorStateInfo(0);
-			List<int> layers = new List<int>(states.Keys);
-			foreach (int layer in layers) {
+			for (int layer = 0; layer < layers.Length; layer++) GetCurrentAnimatorStateInfo(layer);
+			foreach (int layer in new List<int>(states.Keys)) {
 				AnimatorStateInfo info = states[layer];
+				float before = info.time;
 				info.time += deltaTime * speed;
 				states[layer] = info;
-				if (info.time < PlaceholderLength || transitions == null) continue;
-				foreach (string transition in transitions) {
-					string[] fromTo = transition.Split('>');
-					if (info.IsName(fromTo[0])) { Play(fromTo[1], layer, (info.time - PlaceholderLength) / PlaceholderLength); break; }
+				foreach (string e in events ?? new string[0]) {
+					string[] parts = e.Split('@', '>', '(', ')');
+					float at = float.Parse(parts[1], CultureInfo.InvariantCulture);
+					if (info.IsName(parts[0]) && before <= at && at < info.time) Host.SendMessage(gameObject, parts[2], parts.Length > 3 ? parts[3] : null);
+				}
+				if (states[layer].fullHash != info.fullHash) continue;
+				foreach (string transition in transitions ?? new string[0]) {
+					string[] parts = transition.Split('>', ':');
+					if (!info.IsName(parts[0])) continue;
+					if (parts.Length == 2) {
+						if (info.time < PlaceholderLength) continue;
+						Play(parts[1], layer, (info.time - PlaceholderLength) / PlaceholderLength);
+						break;
+					}
+					int id = StringToHash(parts[2].TrimStart('!'));
+					if (parts[2][0] == '!' ? GetParameter<bool>(id) : !GetParameter<bool>(id) && !triggers.Remove(id)) continue;
+					Play(parts[1], layer, 0f);
+					break;
 				}
 			}
 		}
@@ -125,19 +150,20 @@ namespace UnityEngine {
 		public int GetInteger(string name) { return GetParameter<int>(StringToHash(name)); }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
 		public bool GetBool(string name) { return GetParameter<bool>(StringToHash(name)); }
-		/// <summary>A trigger stays set until reset: with no controller no transition consumes it.</summary>
-		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
-		public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
+		/// <summary>A trigger stays set until a transition takes it or it is reset.</summary>
+		public void SetTrigger(string name) { triggers.Add(StringToHash(name)); }
+		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
 	}
 
 	public sealed class AnimationState : TrackedReference {
 		internal bool enabled;
-		internal AnimationState(string name) { this.name = name; }
+		internal readonly AnimationClip clip;
+		internal AnimationState(string name, AnimationClip clip) { this.name = name; this.clip = clip; }
 		public string name { get; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
 		public int layer { get; set; }
-		public float length { get { return Animator.PlaceholderLength; } }
+		public float length { get { return clip ? clip.length : Animator.PlaceholderLength; } }
 		internal void Stop() {
 			enabled = false;
 			time = 0f;
@@ -146,23 +172,26 @@ namespace UnityEngine {
 
 	public sealed class Animation : Behaviour {
 		public AnimationClip clip;
+		/// <summary>The clips of the component, as a scene or prefab lists them (Unity's serialized name).</summary>
+		[SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
 		public bool playAutomatically = true;
 		public bool animatePhysics;
-		/// <summary>The game sets only Default and Once: every clip ends at its length.</summary>
+		/// <summary>Used by the states whose clip's wrap mode is Default: Default and Once end at the clip's length.</summary>
 		public WrapMode wrapMode = WrapMode.Default;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		/// <summary>The state of that clip name; any name gets a placeholder state.</summary>
+		/// <summary>The state of that clip name (the clip of that name listed, if any); any name gets a placeholder state.</summary>
 		public AnimationState this[string name] {
 			get {
 				AnimationState state;
-				if (!states.TryGetValue(name, out state)) states[name] = state = new AnimationState(name);
+				if (!states.TryGetValue(name, out state))
+					states[name] = state = new AnimationState(name, clip && clip.name == name ? clip : System.Array.Find(m_Animations, c => c && c.name == name));
 				return state;
 			}
 		}
 		string DefaultName { get { return clip ? clip.name : string.Empty; } }
 
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState(newName); }
+		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState(newName, clip); }
 
 		public bool isPlaying {
 			get {
@@ -207,7 +236,9 @@ namespace UnityEngine {
 			foreach (AnimationState state in states.Values) {
 				if (!state.enabled) continue;
 				state.time += deltaTime * state.speed;
-				if (state.time >= state.length || state.time < 0f) state.Stop();
+				WrapMode mode = state.clip && state.clip.wrapMode != WrapMode.Default ? state.clip.wrapMode : wrapMode;
+				bool ends = mode == WrapMode.Default || mode == WrapMode.Once;
+				if (state.time < 0f || (ends && state.time >= state.length)) state.Stop();
 			}
 		}
 	}

@@ -11,6 +11,9 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
+		float level = 1f;
+		/// <summary>Kept within 0..1, as Unity keeps it (float.MaxValue, SoundManagerPro's "default", gives 1).</summary>
+		public float volume { get { return level; } set { level = Mathf.Clamp01(value); } }
 		public float panLevel = 1f;
 		public float dopplerLevel = 1f;
 		public float spread;

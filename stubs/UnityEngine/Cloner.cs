@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: what Object.Instantiate does (copy of a game object tree with its components' serialized fields).
+// Stand-in for the Unity engine: what Object.Instantiate does (copy of a game object tree with its components' serialized fields),
+// and the values Unity gives the serialized fields of a new script.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -108,6 +109,22 @@ namespace UnityEngine {
 			map[value] = copy;
 			CopyFields(value, copy, map, engine);
 			return copy;
+		}
+
+		/// <summary>
+		/// Gives a new script's (or [Serializable] object's) serialized fields that are null the value Unity gives them:
+		/// "" for a string, an empty array or list, a new [Serializable] object filled likewise (to Unity's depth limit of 7).
+		/// References to engine objects stay null.
+		/// </summary>
+		internal static void Fill(object target, int depth = 0) {
+			for (Type t = target.GetType(); depth < 7 && t != typeof(object) && !IsEngine(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields)) {
+					Type ft = f.FieldType;
+					if (f.GetValue(target) != null || !IsSerialized(f) || typeof(Object).IsAssignableFrom(ft)) continue;
+					object value = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
+					if (!(value is string) && !(value is IList)) Fill(value, depth + 1);
+					f.SetValue(target, value);
+				}
 		}
 
 		/// <summary>A new object of the type by its parameterless constructor (private ones too), else one with no constructor run.</summary>

@@ -45,6 +45,7 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		internal Component AddComponent(Type type) {
 			var c = (Component)Activator.CreateInstance(type, true);
+			Cloner.Fill(c);
 			Attach(c);
 			if (inScene) Host.Wake(c);
 			return c;

@@ -58,7 +58,7 @@ namespace UnityEngine {
 			Errors.Clear();
 		}
 
-		/// <summary>Runs one frame: level load, Start, fixed steps, Update, coroutines, LateUpdate, destroys.</summary>
+		/// <summary>Runs one frame: level load, Start, fixed steps, Update, coroutines, LateUpdate, rendering (OnWillRenderObject), destroys.</summary>
 		public static void Step(float deltaTime = 1f / 60f) {
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
@@ -80,11 +80,10 @@ namespace UnityEngine {
 				if (!mb.started) { mb.started = true; Send(mb, "Start"); }
 				Send(mb, "Update");
 			}
-			foreach (GameObject go in SceneObjects())
-				if (go.activeInHierarchy && go.components.Any(c => c is Animator a && a.enabled))
-					foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) if (Live(mb)) Send(mb, "OnAnimatorMove");
+			SendToObjectsWith(c => c is Animator a && a.enabled, "OnAnimatorMove");
 			RunCoroutines();
 			foreach (MonoBehaviour mb in Behaviours()) if (Live(mb) && mb.started) Send(mb, "LateUpdate");
+			if (Object.FindObjectsOfType(typeof(Camera)).Any(c => ((Camera)c).enabled)) SendToObjectsWith(c => c is Renderer r && r.enabled, "OnWillRenderObject");
 			float now = Time.time + 1e-5f;
 			var due = pendingDestroys.Where(p => p.Value <= now).ToList();
 			pendingDestroys.RemoveAll(p => p.Value <= now);
@@ -103,6 +102,13 @@ namespace UnityEngine {
 			bool any = false;
 			foreach (MonoBehaviour mb in target.components.OfType<MonoBehaviour>().ToArray()) any |= Send(mb, methodName, value, value != null);
 			return any;
+		}
+		/// <summary>Sends the message to the live scripts of each active object holding a component that qualifies
+		/// (an enabled Animator: OnAnimatorMove; an enabled renderer, which a camera draws: OnWillRenderObject).</summary>
+		static void SendToObjectsWith(Func<Component, bool> holder, string message) {
+			foreach (GameObject go in SceneObjects())
+				if (go.activeInHierarchy && go.components.Any(holder))
+					foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) if (Live(mb)) Send(mb, message);
 		}
 		/// <summary>The application loses (true) or regains (false) focus: OnApplicationPause to every script.</summary>
 		public static void ApplicationPause(bool paused) {
@@ -251,14 +257,17 @@ namespace UnityEngine {
 		#endregion
 
 		#region messages
-		/// <summary>Calls the named method of the target (private and inherited ones too) if it has one.</summary>
+		/// <summary>Calls the named method of the target (private and inherited ones too) if it has one; a text argument
+		/// (an animation event's) is read as the number the method takes.</summary>
 		internal static bool Send(Object target, string name, object arg = null, bool hasArg = false) {
 			MethodInfo[] found = FindMethods(target.GetType(), name);
 			MethodInfo m = hasArg ? found.FirstOrDefault(x => x.GetParameters().Length == 1) ?? found.FirstOrDefault(x => x.GetParameters().Length == 0)
 				: found.FirstOrDefault(x => x.GetParameters().Length == 0);
 			if (m == null) return false;
+			Type p = m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+			if (arg is string text && p != null && p.IsPrimitive) arg = Convert.ChangeType(text, p, System.Globalization.CultureInfo.InvariantCulture);
 			try {
-				m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
+				m.Invoke(target, p != null ? new[] { arg } : null);
 			} catch (TargetInvocationException e) {
 				Report(e.InnerException);
 			}

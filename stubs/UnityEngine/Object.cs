@@ -68,6 +68,7 @@ namespace UnityEngine {
 	public class ScriptableObject : Object {
 		public static T CreateInstance<T>() where T : ScriptableObject {
 			T so = (T)Activator.CreateInstance(typeof(T), true);
+			Cloner.Fill(so);
 			Host.Track(so);
 			Host.Send(so, "Awake");
 			Host.Send(so, "OnEnable");

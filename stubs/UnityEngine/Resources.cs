@@ -49,6 +49,7 @@ namespace UnityEngine {
 			if (asset == "ScriptableObject") {
 				var so = (Object)Activator.CreateInstance(FindType(e.GetProperty("type").GetString()), true);
 				so.name = name;
+				Cloner.Fill(so);
 				if (e.TryGetProperty("fields", out JsonElement f)) SetMembers(so, f, null);
 				Host.Send(so, "Awake");
 				Host.Send(so, "OnEnable");
@@ -73,6 +74,7 @@ namespace UnityEngine {
 				foreach (JsonElement c in v.EnumerateArray()) {
 					Type type = FindType(c.GetProperty("type").GetString());
 					Component component = type == typeof(Transform) ? go.transform : (Component)Activator.CreateInstance(type, true);
+					Cloner.Fill(component);
 					if (component != go.transform) go.Attach(component);
 					if (c.TryGetProperty("fields", out JsonElement fields)) {
 						JsonElement f = fields.Clone();
@@ -134,6 +136,7 @@ namespace UnityEngine {
 				return ctor.Invoke(floats);
 			}
 			object obj = Cloner.New(t);
+			Cloner.Fill(obj);
 			SetMembers(obj, v, root);
 			return obj;
 		}

@@ -48,6 +48,7 @@ public class BootTests
 			SaveMenuTests.WaitSaves();
 			Assert.Equal( new[] { "Company_GF" }, Boot() );
 			Assert.Equal( 0.8f, SoundControl.GetInstance.VolumeBGM );
+			Assert.Equal( 0.8f, typeof( SoundManager ).GetField( "volumeMusic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( SoundManager.Instance ) );
 		} finally {
 			Directory.Delete( Host.DataPath, true );
 			Host.DataPath = dataPath;

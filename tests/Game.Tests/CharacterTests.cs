@@ -7,13 +7,14 @@ public class CharacterTests
 	/// <summary>
 	/// What a stage holds for its characters: camera, sound, MainMenu, the pad, the player, GameControl (its HUD from
 	/// Resources), and a floor at y 0 on the terrain layer: the stand-in has no collision detection, so Host.Raycast
-	/// answers the ground rays for it. <paramref name="scene"/> adds what else the scene holds. Runs frames until the stage is in play.
+	/// answers the ground rays for it. <paramref name="scene"/> adds what else the scene holds. Runs frames until the stage is in play
+	/// (through the stage intro when <paramref name="intro"/> is set).
 	/// </summary>
-	internal static PlayerControl Stage( System.Action scene = null )
+	internal static PlayerControl Stage( System.Action scene = null, bool intro = false )
 	{
 		Host.Reset();
 		Object.DestroyImmediate( GameSystem.instance );
-		GameSystem.globalData.introPlay = false;
+		GameSystem.globalData.introPlay = intro;
 		SoundControl.Create();
 		GameObject camera = new GameObject( "MainCamera" );
 		camera.tag = "MainCamera";
@@ -21,6 +22,19 @@ public class CharacterTests
 		camera.AddComponent<GameCameraControl>();
 		new GameObject( "MainMenu" ).AddComponent<MainMenu>();
 		new GameObject( "GamePadControl" ).AddComponent<GamePadControl>();
+		Floor();
+		PlayerControl player = Player();
+		if( scene != null ) { scene(); }
+		GameControl gc = new GameObject( "GameControl" ).AddComponent<GameControl>();
+		gc.phatomIdCounter = 1;
+		for( int i = 0; i < 600 && gc.ActionStep != GameControl.ACTION_STEP.GAME; i++ ) { Host.Step(); }
+		Assert.Equal( GameControl.ACTION_STEP.GAME, gc.ActionStep );
+		return player;
+	}
+
+	/// <summary>A floor at y 0 on the terrain layer, which Host.Raycast answers the ground rays with.</summary>
+	internal static void Floor()
+	{
 		GameObject floor = new GameObject( "Floor" );
 		floor.layer = ( int )CharacterBase.LAYER.TERRAIN;
 		Collider ground = floor.AddComponent<BoxCollider>();
@@ -31,13 +45,6 @@ public class CharacterTests
 			normal = Vector3.up;
 			return ( 0f <= t && t <= len && ( mask & 1 << floor.layer ) != 0 ) ? ground : null;
 		};
-		PlayerControl player = Player();
-		if( scene != null ) { scene(); }
-		GameControl gc = new GameObject( "GameControl" ).AddComponent<GameControl>();
-		gc.phatomIdCounter = 1;
-		for( int i = 0; i < 600 && gc.ActionStep != GameControl.ACTION_STEP.GAME; i++ ) { Host.Step(); }
-		Assert.Equal( GameControl.ACTION_STEP.GAME, gc.ActionStep );
-		return player;
 	}
 
 	internal static GameObject Child( GameObject parent, string name )
@@ -47,17 +54,17 @@ public class CharacterTests
 		return obj;
 	}
 
-	/// <summary>The player as its scene holds it: animated body (with its material player and collider), attack colliders,
+	/// <summary>The player as its scene holds it: body collider on the root (where isTrumboBodyCollider looks), animated body (with its material player), attack colliders,
 	/// listener, tusk, shadow, trunk parts and the ten hostage joints.</summary>
 	internal static PlayerControl Player()
 	{
 		GameObject root = new GameObject( "TrumboPrefab" );
 		root.tag = "Player";
 		root.AddComponent<Rigidbody>();
+		root.AddComponent<SphereCollider>();
 		GameObject model = Child( root, "Model" );
 		model.AddComponent<Animation>();
 		model.AddComponent<Rev.MaterialPlay>();
-		model.AddComponent<SphereCollider>();
 		foreach( string name in new[] { "AttackCollider", "AttackExCollider", "AttackJumpCollider", "AttackSquatCollider", "AttackWarcryCollider" } )
 		{
 			Child( root, name ).AddComponent<SphereCollider>();
@@ -135,6 +142,32 @@ public class CharacterTests
 		Host.Step();
 		Assert.True( trooper.isDead() );
 		Assert.Equal( GameControl.PhantomPointFromType( GameControl.PHANTOM_POINT_TYPE.TROOPER_S ), GameSystem.gameData.phantomPoint );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void BarricadeStartsAndBreaksUnderTheDash()
+	{
+		PlayerControl player = Stage();
+		GameObject root = new GameObject( "M05_Barricade" );
+		root.transform.position = new Vector3( 1.5f, 0f, 0f );
+		root.AddComponent<Rigidbody>();
+		GameObject model = Child( root, "Model" );
+		model.AddComponent<Animation>();
+		model.AddComponent<BoxCollider>();
+		GameObject broken = Child( model, "break00" );
+		Child( model, "normal" );
+		Child( model, "squash00" );
+		M05_Barricade barricade = root.AddComponent<M05_Barricade>();
+		Host.SetKeys( KeyCode.D );
+		Host.Run( 2 );
+		for( int i = 0; i < 20 && !barricade.isDead(); i++ )
+		{
+			Hit( player, barricade );
+			Host.Run( 15 );
+		}
+		Assert.True( barricade.isDead() );
+		Assert.True( broken.activeSelf );
 		Assert.Empty( Host.Errors );
 	}
 

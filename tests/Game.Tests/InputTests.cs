@@ -41,8 +41,11 @@ public class InputTests
 		ActiveController target = new GameObject("target").AddComponent<ActiveController>();
 		target.triggerObject = new[] { first, second };
 		target.controllerType = ActiveController.Type.Loop;
+		GameObject flag = new GameObject("flag");
+		flag.AddComponent<Animator>();
+		AnimatorFlagControler flagControler = flag.AddComponent<AnimatorFlagControler>();
 		ButtonBase button = new GameObject("button").AddComponent<ButtonBase>();
-		StageTests.Set(button, "triggerObject", new[] { target.gameObject });
+		StageTests.Set(button, "triggerObject", new[] { target.gameObject, flag });
 		Host.Step();
 		Assert.True(first.activeSelf);
 		Assert.False(second.activeSelf);
@@ -51,6 +54,7 @@ public class InputTests
 		Host.Step();
 		Assert.False(first.activeSelf);
 		Assert.True(second.activeSelf);
+		Assert.True(flagControler.animator.GetBool("flag"));
 
 		// A disabled button passes nothing on.
 		button.buttonDisable = true;

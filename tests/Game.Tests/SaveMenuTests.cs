@@ -113,8 +113,34 @@ public class SaveMenuTests : IDisposable
 		Assert.Equal(KeyCode.Z, GameSystem.systemSaveData.inputInfo[(int)PAD_BUTTON_INDEX.B_R_DOWN].defaultKeyCode);
 	}
 
+	[Fact]
+	public void OptionsResetAndLeaveSavesTheDefaultVolumes()
+	{
+		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		SoundControl.Create();
+		GameSystem.systemSaveData.bgmVolume = 64;
+		GameSystem.systemSaveData.seVolume = 0;
+		var options = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GUI/OptionController"))).GetComponent<OptionController>();
+		new UIMonopoly().SetNextController(options);
+		Host.Run(150);
+		// Up from the first row wraps to the reset row, OK resets, Cancel leaves and saves.
+		foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.Return, KeyCode.Escape }) {
+			Press(key);
+			Host.Run(90);
+		}
+		WaitSaves();
+		Assert.Equal(0.5f, SoundControl.GetInstance.VolumeBGM);
+
+		GameSystem.systemSaveData = new SystemSaveData { bgmVolume = 1, seVolume = 1 };
+		GameSystem.instance.LoadAllSaveData();
+		WaitSaves();
+		Assert.Equal(50, GameSystem.systemSaveData.bgmVolume);
+		Assert.Equal(50, GameSystem.systemSaveData.seVolume);
+		Assert.Empty(Host.Errors);
+	}
+
 	/// <summary>One frame with the key held, then released.</summary>
-	static void Press(KeyCode key)
+	internal static void Press(KeyCode key)
 	{
 		Host.SetKeys(key);
 		Host.Step();
@@ -169,6 +195,7 @@ public class SaveMenuTests : IDisposable
 	public void ResultScoreIsComputedAndWrittenToTheSlot()
 	{
 		new GameObject("GamePadControl").AddComponent<GamePadControl>();
+		SoundControl.Create();
 		GameSystem.globalData.currentWorld = 1;
 		GameSystem.globalData.currentStage = 0;
 		GameData game = GameSystem.gameData;

@@ -1,0 +1,97 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Checkpoints (job 16), the continue gauge (23), springs and seed gimmicks (27, 31) and sound effects (13), on the stand-in's animators and audio.</summary>
+public class GimmickTests
+{
+	/// <summary>An inactive object with an Animator given the controller data (field, value pairs, as a prefab gives them) and the AnimatorScript that drives it.</summary>
+	static GameObject Animated( string name, params object[] controller )
+	{
+		GameObject obj = new GameObject( name );
+		obj.SetActive( false );
+		Animator animator = obj.AddComponent<Animator>();
+		for( int i = 0; i < controller.Length; i += 2 ) { StageTests.Set( animator, ( string )controller[ i ], controller[ i + 1 ] ); }
+		obj.AddComponent<AnimatorScript>();
+		return obj;
+	}
+
+	[Fact]
+	public void CheckpointTouchedByThePlayerPlaysBothLayersAndEnds()
+	{
+		EventCheckPoint point = null;
+		PlayerControl player = CharacterTests.Stage( () =>
+		{
+			GameObject obj = Animated( "EventCheckPoint", "layers", new[] { "Base", "Flag" } );
+			obj.AddComponent<BoxCollider>().isTrigger = true;
+			point = obj.AddComponent<EventCheckPoint>();
+			obj.SetActive( true );
+		} );
+		Host.SendMessage( point.gameObject, "OnTriggerEnter", player.CurrentCollider );
+		Host.Run( 2 );
+		Assert.True( point.isEnd );
+		Assert.True( GameSystem.gameData.IsPassedCheckPoint( point.Id ) );
+		Assert.True( point.GetComponent<Animator>().GetCurrentAnimatorStateInfo( 1 ).IsName( "Flag.hit" ) );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void ThreeHundredPeanutsBecomeAContinue()
+	{
+		CharacterTests.Stage( () => GameSystem.saveData.peanutCounter = 299 );
+		GameControl gc = GameControl.GetInstance;
+		int continues = GameSystem.saveData.continueCount;
+		gc.AddPeanut();
+		Host.Run( 180 );
+		Assert.Equal( continues + 1, GameSystem.saveData.continueCount );
+		Assert.Equal( 0, gc.GetPeanutCount() );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void WateredSeedFlowerGivesItsPeanut()
+	{
+		SeedFlower flower = null;
+		CharacterTests.Stage( () =>
+		{
+			GameObject obj = Animated( "SeedFlower", "entryState", "idleA", "transitions", new[] { "idleA>expand:HitWater" } );
+			flower = obj.AddComponent<SeedFlower>();
+			obj.SetActive( true );
+		} );
+		GameControl gc = GameControl.GetInstance;
+		int peanuts = gc.GetPeanutCount();
+		flower.HitWater( gc.Player.gameObject );
+		Host.Run( 120 );
+		Assert.Equal( peanuts + 1, gc.GetPeanutCount() );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void BumperStartsWithItsModelsFromItsChildren()
+	{
+		GameObject normal = null;
+		CharacterTests.Stage( () =>
+		{
+			GameObject bumper = new GameObject( "Bumper" );
+			bumper.AddComponent<BoxCollider>();
+			bumper.AddComponent<Bumper>();
+			normal = CharacterTests.Child( bumper, "normal" );
+			normal.SetActive( false );
+		} );
+		Assert.True( normal.activeSelf );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void SoundEffectPlaysAtTheSeVolume()
+	{
+		Host.Reset();
+		SoundControl.Create();
+		SoundControl.GetInstance.VolumeSE = 0.25f;
+		SoundControl.PlaySE( "Push_Button", Vector3.zero );
+		AudioSource source = Object.FindObjectOfType<AudioSource>();
+		Assert.Equal( "Push_Button", source.clip.name );
+		Assert.True( source.isPlaying );
+		Assert.Equal( 0.25f, source.volume );
+		Assert.Empty( Host.Errors );
+	}
+}
