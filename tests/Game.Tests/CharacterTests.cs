@@ -5,7 +5,7 @@ using Xunit;
 public class CharacterTests
 {
 	/// <summary>
-	/// What a stage holds for its characters: camera, sound, MainMenu, the pad, the player, GameControl (its HUD from
+	/// What a stage holds for its characters: camera, sound, MainMenu, the pad, the player, GameControl on the camera (as PlayerControl looks for it; its HUD from
 	/// Resources), and a floor at y 0 on the terrain layer: the stand-in has no collision detection, so Host.Raycast
 	/// answers the ground rays for it. <paramref name="scene"/> adds what else the scene holds. Runs frames until the stage is in play
 	/// (through the stage intro when <paramref name="intro"/> is set).
@@ -25,7 +25,7 @@ public class CharacterTests
 		Floor();
 		PlayerControl player = Player();
 		if( scene != null ) { scene(); }
-		GameControl gc = new GameObject( "GameControl" ).AddComponent<GameControl>();
+		GameControl gc = camera.AddComponent<GameControl>();
 		gc.phatomIdCounter = 1;
 		for( int i = 0; i < 600 && gc.ActionStep != GameControl.ACTION_STEP.GAME; i++ ) { Host.Step(); }
 		Assert.Equal( GameControl.ACTION_STEP.GAME, gc.ActionStep );
