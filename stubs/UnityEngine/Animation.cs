@@ -2,7 +2,8 @@
 // There are no controller assets or curves: Play/CrossFade set the state, time grows over a placeholder length of 1 second
 // (a legacy clip given by a scene or prefab has its own length and wrap mode: Loop, PingPong and ClampForever play on).
 // What a controller asset would hold is set by a prefab description: layer names, the entry state, transitions (at a state's end,
-// or on a bool or trigger), animation events (sent as messages when a state's time passes theirs), and the update mode.
+// on a bool or trigger, or on a float or int against a value), animation events (sent as messages when a state's time passes
+// theirs), and the update mode.
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -47,7 +48,8 @@ namespace UnityEngine {
 		/// <summary>The controller's entry state, entered on each layer where nothing has played yet.</summary>
 		[SerializeField] string entryState;
 		/// <summary>"from>to": the state that follows a state once it has played to its end; "from>to:p" as soon as the bool or
-		/// trigger p is set (the trigger is then reset); "from>to:!p" as soon as the bool p is false.</summary>
+		/// trigger p is set (the trigger is then reset); "from>to:!p" as soon as the bool p is false; "from>to:p<v" (or >, =, !=)
+		/// as soon as the float or int p compares so with v.</summary>
 		[SerializeField] string[] transitions;
 		/// <summary>"state@time>Method" or "state@time>Method(arg)": an animation event, sent to the object's scripts when the state's time passes time.</summary>
 		[SerializeField] string[] events;
@@ -122,15 +124,15 @@ namespace UnityEngine {
 				}
 				if (states[layer].fullHash != info.fullHash) continue;
 				foreach (string transition in transitions ?? new string[0]) {
-					string[] parts = transition.Split('>', ':');
+					int colon = transition.IndexOf(':');
+					string[] parts = (colon < 0 ? transition : transition.Substring(0, colon)).Split('>');
 					if (!info.IsName(parts[0])) continue;
-					if (parts.Length == 2) {
+					if (colon < 0) {
 						if (info.time < PlaceholderLength) continue;
 						Play(parts[1], layer, (info.time - PlaceholderLength) / PlaceholderLength);
 						break;
 					}
-					int id = StringToHash(parts[2].TrimStart('!'));
-					if (parts[2][0] == '!' ? GetParameter<bool>(id) : !GetParameter<bool>(id) && !triggers.Remove(id)) continue;
+					if (!Holds(transition.Substring(colon + 1))) continue;
 					Play(parts[1], layer, 0f);
 					break;
 				}
@@ -138,6 +140,21 @@ namespace UnityEngine {
 		}
 		internal override void EngineUpdate(float deltaTime) {
 			if (enabled) Update(unscaledTime ? Time.unscaledDeltaTime : deltaTime);
+		}
+
+		/// <summary>"p" (a bool set, or a trigger, then reset), "!p" (a bool not set), or a float or int p compared: "p<v", "p>v", "p=v", "p!=v".</summary>
+		bool Holds(string condition) {
+			int at = condition.IndexOfAny(new[] { '<', '>', '=' });
+			if (at < 0) {
+				int flag = StringToHash(condition.TrimStart('!'));
+				return condition[0] == '!' ? !GetParameter<bool>(flag) : GetParameter<bool>(flag) || triggers.Remove(flag);
+			}
+			bool not = condition[at - 1] == '!';
+			object value;
+			parameters.TryGetValue(StringToHash(condition.Substring(0, not ? at - 1 : at)), out value);
+			float current = value is int ? (int)value : value is float ? (float)value : 0f;
+			float given = float.Parse(condition.Substring(at + 1), CultureInfo.InvariantCulture);
+			return condition[at] == '<' ? current < given : condition[at] == '>' ? current > given : (current == given) != not;
 		}
 
 		T GetParameter<T>(int id) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Checkpoints (job 16), the continue gauge (23), springs and seed gimmicks (27, 31) and sound effects (13), on the stand-in's animators and audio.</summary>
+/// <summary>Checkpoints (job 16), the continue gauge (23), springs, seed gimmicks and gas pipes (27, 31) and sound effects (13), a gimmick's own among them, on the stand-in's animators and audio.</summary>
 public class GimmickTests
 {
 	/// <summary>An inactive object with an Animator given the controller data (field, value pairs, as a prefab gives them) and the AnimatorScript that drives it.</summary>
@@ -66,6 +66,29 @@ public class GimmickTests
 	}
 
 	[Fact]
+	public void GasPipeJetsFromItsSwitchForItsLengthThenTakesTheNextPress()
+	{
+		Host.Reset();
+		GameObject obj = Animated( "GasPipe", "entryState", "Idle", "transitions", new[] { "Idle>loop:start", "loop>Idle:jetTime<0" } );
+		GameObject area = CharacterTests.Child( obj, "damageArea" );
+		StageTests.Set( obj.AddComponent<GasPipe>(), "damageArea", area );
+		ButtonBase button = new GameObject( "button" ).AddComponent<ButtonBase>();
+		StageTests.Set( button, "triggerObject", new[] { obj } );
+		obj.SetActive( true );
+		Host.Step();
+		button.TriggerEnter( ButtonType.NORMAL );
+		Host.Run( 95 );
+		Assert.True( area.activeSelf );
+		Host.Run( 10 );
+		Assert.False( area.activeSelf );
+		Assert.True( obj.GetComponent<Animator>().GetCurrentAnimatorStateInfo( 0 ).IsName( "Idle" ) );
+		button.TriggerEnter( ButtonType.NORMAL );
+		Host.Run( 2 );
+		Assert.True( area.activeSelf );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
 	public void BumperStartsWithItsModelsFromItsChildren()
 	{
 		GameObject normal = null;
@@ -78,6 +101,24 @@ public class GimmickTests
 			normal.SetActive( false );
 		} );
 		Assert.True( normal.activeSelf );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void LongGrassEnteredByThePlayerRustles()
+	{
+		LongGrass grass = null;
+		PlayerControl player = CharacterTests.Stage( () =>
+		{
+			GameObject obj = Animated( "LongGrass" );
+			obj.AddComponent<BoxCollider>().isTrigger = true;
+			grass = obj.AddComponent<LongGrass>();
+			obj.SetActive( true );
+		} );
+		Host.SendMessage( grass.gameObject, "OnTriggerEnter", player.CurrentCollider );
+		Host.Step();
+		Assert.Equal( "Rustle", grass.AudioSource.audioSource.clip.name );
+		Assert.True( grass.AudioSource.audioSource.isPlaying );
 		Assert.Empty( Host.Errors );
 	}
 
