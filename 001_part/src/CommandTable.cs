@@ -19,6 +19,8 @@ public static class CommandTable
 		"stun_start", "stun_loop", "stun_end", "slope_skid", "run_back", "squat_move_back", "roll",
 		"run_stop", "attack_shift",
 	};
+	// Enemies have no loop at the top of a jump: EnemyBase.ActionJump goes from the rise to the fall.
+	static readonly string[] enemyCommon = System.Array.ConvertAll( common, name => name == "jump_top_loop" ? "" : name );
 	static readonly string[] shift = { "attack_shift" };
 	#endregion common
 
@@ -89,9 +91,9 @@ public static class CommandTable
 	/// </summary>
 	public static readonly string[][] commandToAnimeTable = {
 		common,
-		common, common, common, common, common, common, common, common, common, common, common, common, common, common, common, common,
-		common, common, common, common, common, common, common, common, common, common, common, common, common, common, common, common,
-		common, common, common, common, common,
+		enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon,
+		enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon,
+		enemyCommon, enemyCommon, enemyCommon, enemyCommon, enemyCommon,
 	};
 
 	/// <summary>

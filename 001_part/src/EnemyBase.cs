@@ -1131,7 +1131,7 @@ public class EnemyBase : CharacterBase
 		if (check_type != Command.CHECK_TYPE.DOWN)
 		{
 			ret = CheckNormalCommand(on);
-			if (ret == Command.RETURN.INVALID)
+			if (ret == Command.RETURN.ACCEPTED)
 			{
 				return false;
 			}

@@ -418,6 +418,7 @@ public class P02_BossZ2 : P_BossBase {
 				GameSystem.SetGameControlEffect(GameControlEffectManager.EffectID.CameraShakeML);
 				rigidbody.constraints |= RigidbodyConstraints.FreezePositionY;
 				SetAnimeByTable ((CharacterBase.Command.TABLE)BOSS_Z2_TABLE.STAY);
+				KeepAnimeLastFrame ();
 				ActionStep = ACTION_STEP.JUMP_UPPER_INIT;
 			}
 			break;
