@@ -80,11 +80,11 @@ public class AnimatorScript : GfMonoBehaviour {
             set { _type = value; }
         }
 
-        bool _triggerParam;
-        bool _boolParam;
-        int _intParam;
-        float _floatParam;
-        Type _type;
+        [SerializeField] bool _triggerParam;
+        [SerializeField] bool _boolParam;
+        [SerializeField] int _intParam;
+        [SerializeField] float _floatParam;
+        [SerializeField] Type _type;
     }
 
     // 管理用パラメータ情報
@@ -263,12 +263,26 @@ public class AnimatorScript : GfMonoBehaviour {
             }
         }
 
+        ReflectParameter();
+
         // 挿入ごとだ場合の回避
         if ( initedFlag ){
+            int[] savedHashes = new int[animatorDataArray.Length];
+            for ( int i = 0; i < animatorDataArray.Length; i++ ){
+                savedHashes[i] = animatorDataArray[i].lastNameHash;
+            }
             for ( int i = 0; i < animatorDataArray.Length; i++ ){
                 // With restored data, each layer resumes its saved state at normalizedTime 1, that
                 // is, at the end of the clip.
-                Play( animatorDataArray[i].lastNameHash , i , 1f );
+                if ( savedHashes[i] != -1 ){
+                    animator.Play( savedHashes[i] , i , 1f );
+                }
+            }
+            ForceUpdateAllLayer( 0f );
+            for ( int i = 0; i < animatorDataArray.Length; i++ ){
+                if ( savedHashes[i] != -1 ){
+                    animatorDataArray[i].lastNameHash = savedHashes[i];
+                }
             }
             return;
         }
@@ -395,6 +409,7 @@ public class AnimatorScript : GfMonoBehaviour {
         if ( !isFirstSetup ){
             // 現在のパラメータ状態保存
             if ( animator ){
+                ReflectParameter();
                 for ( int i = 0; i < animator.layerCount; i++ ){
                     AnimatorData animatorData = animatorDataArray[i];
                     // Comparing floats with -1 works because -1 is stored exactly and never
