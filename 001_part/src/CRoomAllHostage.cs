@@ -43,11 +43,10 @@ public class CRoomAllHostage : ControlRoomEventBase {
         SetNextAction(END_ALL_HOSTAGE_DEMO_TALK);
     }
     private void END_ALL_HOSTAGE_DEMO_TALK() {
-        // General needs both milestones; the test reads the other achievement's out value only
-        // when GetAchievement returns false.
+        // General needs both milestones.
         GameStatus.SetAchievementOnSafe("People's Legend");
         bool isAchieved;
-        if (!GameStatus.GetAchievement("PHANTOM Vanquished!", out isAchieved) && isAchieved) {
+        if (GameStatus.GetAchievement("PHANTOM Vanquished!", out isAchieved) && isAchieved) {
             GameStatus.SetAchievementOnSafe("General");
         }
         FadeControl.FadeOut(FadeControl.COLOR_TYPE.BLACK);

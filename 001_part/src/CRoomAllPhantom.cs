@@ -58,7 +58,7 @@ public class CRoomAllPhantom : ControlRoomEventBase {
         bool isAchieved;
         // Mirror of the hostage check: General is awarded when the hostage milestone is also
         // reported achieved.
-        if (!GameStatus.GetAchievement("People's Legend", out isAchieved) && isAchieved) {
+        if (GameStatus.GetAchievement("People's Legend", out isAchieved) && isAchieved) {
             GameStatus.SetAchievementOnSafe("General");
         }
         FadeControl.FadeOut(FadeControl.COLOR_TYPE.BLACK);
