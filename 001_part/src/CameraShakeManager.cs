@@ -61,9 +61,11 @@ public class CameraShakeManager : AnimeBase {
 	{ 
 		// The id becomes a name such as cs_07; ids of 6 and up also move the terrain.
 		if( SetCameraShake( string.Format("cs_{0:00}",id), loop ) && 6 <= id ) {
+			if( !this.cameraTrans ) {
+				this.shakeTransform = player.TerrainObject.transform.root;
+				this.cameraShakeOriginalPosition = this.shakeTransform.transform.localPosition;
+			}
 			this.cameraTrans = true;
-			this.shakeTransform = player.TerrainObject.transform.root;
-			this.cameraShakeOriginalPosition = this.shakeTransform.transform.localPosition;
 		}
 	}
 }
