@@ -2353,6 +2353,7 @@ public partial class CharacterBase : AnimeBase {
 	protected void ResetBase() {
 		hp = hpMax;
 		InterruptCommand();
+		currentCommand.Clear();
 		SetForceCommand(Command.ORDER.IDLE);
 		SetVelocity(Vector3.zero);
 	}
@@ -3213,7 +3214,7 @@ public partial class CharacterBase : AnimeBase {
 			// CheckCollision the contact was a hit, so it is not added to collisionList.
 			if(attacker.isAttacking()) {
 				// 押し出されてる段階でのダメージ
-				if(checkUpperDamage (attacker) && attacker.attackCollider[(int)currentAttackCollider] == attacker_obj) {
+				if(checkUpperDamage (attacker) && attacker.attackCollider[(int)attacker.currentAttackCollider] == attacker_obj) {
 					SetDamage(attacker_obj,attacker.attackPower,dmg_pos,attacker.bodyDirection,attacker.attackType);
 					// Attackers that are not upper-weak end their attack on the first hit, which
 					// closes their attack colliders.

@@ -105,7 +105,7 @@ public class CharacterTests
 		Assert.Empty( Host.Errors );
 	}
 
-	/// <summary>A trooper as its scene holds it: animated body with its collider and an attack collider.</summary>
+	/// <summary>A trooper as its scene holds it: animated body with its collider, an attack collider and the one its ATTACK_EX uses.</summary>
 	static T00_Trooper Trooper( float x )
 	{
 		GameObject root = new GameObject( "T00_Trooper" );
@@ -116,6 +116,7 @@ public class CharacterTests
 		model.AddComponent<Animation>();
 		model.AddComponent<CapsuleCollider>();
 		Child( root, "AttackCollider" ).AddComponent<SphereCollider>();
+		Child( root, "AttackExCollider" ).AddComponent<SphereCollider>();
 		return root.AddComponent<T00_Trooper>();
 	}
 
