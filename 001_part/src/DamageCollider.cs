@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// A trigger sphere that grows from initRadius to endRadius over damageTime seconds and hurts each
@@ -18,6 +19,7 @@ public class DamageCollider : GfMonoBehaviour {
 	[SerializeField]
 	ButtonType switchType = ButtonType.NONE;
 	bool addDamage = false;
+	List<CharacterBase> damagedCharacters = new List<CharacterBase>();
 	[SerializeField]
 	CharacterBase.DAMAGE damage = CharacterBase.DAMAGE.M;
 
@@ -62,9 +64,10 @@ public class DamageCollider : GfMonoBehaviour {
 	void OnTriggerStay(Collider other)
 	{
 		CharacterBase cb = CharacterBase.GetCharacterBase(other.gameObject);
-		// addDamage is shared, so only the first character touched is hurt.
-		if (!addDamage && cb && 0 < damageTime)
+		// Each character touched is hurt only once.
+		if (cb && !damagedCharacters.Contains(cb) && 0 < damageTime)
 		{
+			damagedCharacters.Add(cb);
 			cb.SetDamage(other.gameObject, damage,
 				Vector3.zero, CharacterBase.BODY_DIR.PRESSED,
 				CharacterBase.ATTACK_TYPE.NORMAL, false, false);
