@@ -24,9 +24,11 @@ public class EventAnimeController : EventPlayerSensor {
 	[SerializeField] private bool enableRandomPos = false;
 	[SerializeField] private Vector3 maxRandomOffset = new Vector3( 0.0f, 0.0f, 0.0f );
 	[SerializeField] private Vector3 minRandomOffset = new Vector3( 0.0f, 0.0f, 0.0f );
+	private Vector3[] basePositions;
 	
 	// Use this for initialization
 	void Start () {
+		basePositions = new Vector3[ transform.childCount ];
 		
 		base.Start();
 		
@@ -37,6 +39,7 @@ public class EventAnimeController : EventPlayerSensor {
 			Transform childTransform = transform.GetChild( i );
 			Animation anime = childTransform.gameObject.GetComponent<Animation>();
 			if( anime ) {
+				basePositions[ i ] = childTransform.localPosition;
 				AddAnimationFrame( ref anime, offsetTime );
 			}
 		}
@@ -114,9 +117,8 @@ public class EventAnimeController : EventPlayerSensor {
 					Random.Range( minRandomOffset.x, maxRandomOffset.x ),
 					Random.Range( minRandomOffset.y, maxRandomOffset.y ),
 					Random.Range( minRandomOffset.z, maxRandomOffset.z ) );
-				// This sets a world position, not a local one, so children jump to within the
-				// min/max box around the world origin.
-				childTransform.position = randomPos;
+				// Each child is placed within the min/max box around its original local position.
+				childTransform.localPosition = basePositions[ i ] + randomPos;
 			}
 		}
 	}
