@@ -811,6 +811,7 @@ public class GameCameraControl : GfMonoBehaviour {
         return result;
     }
 
+    [SerializeField]
     float _angleSmoothSpeed;
 
     public void ResetCameraPos(Mode resetMode = Mode.None)
