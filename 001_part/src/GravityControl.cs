@@ -7,6 +7,9 @@ public class GravityControl : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other){
 
+		// Only the player's body changes the gravity, not its attack colliders or other objects.
+		if (other != GameControl.GetInstance.Player.CurrentCollider) return;
+
 		float changeGravity = -1f * 9.8f * GRAVITY_RATE;
 		// The ratio uses the old Physics.gravity, so this must stay above the assignment below.
 		CharacterBase.GravityRate = Mathf.Sqrt (changeGravity / Physics.gravity.y);
@@ -16,6 +19,8 @@ public class GravityControl : MonoBehaviour {
 	}
 
 	void OnTriggerExit(Collider other){
+
+		if (other != GameControl.GetInstance.Player.CurrentCollider) return;
 
 		CharacterBase.GravityRate = 1f;
 
