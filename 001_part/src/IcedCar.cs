@@ -10,7 +10,7 @@ public class IcedCar : ReactionObjectBase
 		
         // The inner object is held still (collider off, kinematic) only when it and this car both
         // have a collider.
-        if ( includeObject && collider ) {
+        if ( includeObject && includeObject.collider && collider ) {
             includeObject.collider.enabled = false;
             if ( includeObject.rigidbody )
                 includeObject.rigidbody.isKinematic = true;
@@ -24,6 +24,10 @@ public class IcedCar : ReactionObjectBase
 	protected override void BreakCallBack()
 	{
 		//デフォルトの同じデフォルトの設定
+		if(!includeObject)
+		{
+			return;
+		}
 		if(includeObject.collider)
 		{
 			includeObject.collider.enabled = true;
