@@ -9,7 +9,7 @@ public class InfoMessage : GfMonoBehaviour {
 			instance = this;
 			Setup();
 		} else {
-			Destroy(instance.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
