@@ -46,7 +46,7 @@ public class LandCollider : GfMonoBehaviour
                 moveFloor.SetRoot(transform);
                 copyRigidbody.isKinematic = true;
                 copyRigidbody.useGravity = false;
-                copyBoxCollider.center = boxCollider.center;
+                copyBoxCollider.center = Vector3.Scale(boxCollider.center, transform.localScale);
 				Vector3 scale = Vector3.one;
 				// Example: size 2 with localScale 3 gives a copy size of 6 along that axis.
 				scale.x = boxCollider.size.x * transform.localScale.x;
