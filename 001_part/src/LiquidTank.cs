@@ -120,8 +120,10 @@ public class LiquidTank : EventBase {
 					break;
 				}
 			}
-			// With no player the step still moves to WAIT.
-			actionStep = EventBase.ACTION_STEP.WAIT;
+			// With no player the step stays at INIT.
+			if( player ) {
+				actionStep = EventBase.ACTION_STEP.WAIT;
+			}
 			break;
 		case EventBase.ACTION_STEP.WAIT:
 			// Refill lasts while the DRINK order is current.
