@@ -178,7 +178,7 @@ public class M_MechaTrooperBase : EnemyBase
 		if(!isGuarded){
 			// Push away from the player by 10 units; the sign flips when the body faces the
 			// opposite way because UpdateRun moves relative to facing.
-			GuardMoveX = GameControl.GetInstance.Player.transform.position.x > transform.position.x ? 10f : -10f;
+			GuardMoveX = GameControl.GetInstance.Player.transform.position.x > transform.position.x ? -10f : 10f;
 			if(bodyDirection == BODY_DIR.OPPOSITE){
 				GuardMoveX *= -1f;
 			}
@@ -628,9 +628,9 @@ public class M_MechaTrooperBase : EnemyBase
 			// Steps advance by raw byte value, so the MECH_ACTION_STEP order and the MECH_TABLE
 			// order must stay in step: each step plays the next table entry after the current one.
 			actionStep = (ACTION_STEP)((byte)actionStep + 1);
-			// Reaching the up-loop step swaps the command to IDLE instead of advancing the
-			// animation table, so the rise itself plays over the idle animation.
-			if(actionStep == ACTION_STEP.JUMP_AIR_UP_LOOP){
+			// Reaching the end step swaps the command to IDLE instead of advancing the
+			// animation table, so the attack finishes there.
+			if((MECH_ACTION_STEP)actionStep == MECH_ACTION_STEP.JUMP_END){
 				SetForceCommand(Command.ORDER.IDLE, false);
 			}
 			else{
@@ -821,7 +821,7 @@ public class M_MechaTrooperBase : EnemyBase
 				transform.position = new Vector3(transform.position.x, wy, transform.position.z);
 			}
 			else{
-				teleportation(false, true);
+				teleportation(false);
 				landingSpeed = 0;
 				setNextActionTable(true);
 			}
