@@ -321,7 +321,7 @@ public class MainMenu : GfMonoBehaviour
 		return (t == PLAYER_EFFECT_TYPE.SEWER)?(int)PLAYER_EFFECT_TYPE.SEWER: (int)PLAYER_EFFECT_TYPE.NORMAL ;
 	}
 	public	static	GameObject	CreateInstance(PLAYER_EFFECT t, Vector3 p, Quaternion q, PLAYER_EFFECT_TYPE pt){
-		Object pref = thisMainMenu.playerEffects[(int)t,(int)pt];
+		Object pref = thisMainMenu.playerEffects[(int)t,GetMemoryArrayId(pt)];
 
 		// もし対応したエリアエフェクトがなければデフォルト
 		if (pref == null && pt != PLAYER_EFFECT_TYPE.NORMAL) {
