@@ -203,6 +203,10 @@ public abstract class MessageWindowBase : UIBase {
 		}
 		bool	disablePageIconVisible = !enablePageIcon;
 
+		for (int j=0; j<textLineNum; j++) {
+			textMesh[j].text = string.Empty;
+		}
+
 		for(int i=0; i<textLineNum; i++) { 
 
 			// A break line is skipped and uses up one of this page's line slots.
