@@ -13,7 +13,8 @@ public class NumberControl : GfMonoBehaviour {
 	// 数値
 	int nowNumber;
 	// 桁数
-	[SerializeField] public int figureNum { get; set; }
+	[SerializeField] int _figureNum;
+	public int figureNum { get { return _figureNum; } set { _figureNum = value; } }
 	// アラインメントタイプ
 	[SerializeField] ALIGNING_TYPE aligningType;
 
