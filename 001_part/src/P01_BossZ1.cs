@@ -309,7 +309,7 @@ public class P01_BossZ1 : P_BossBase {
 			float l_move = DamageMoveSpeed * 0.12f * AnimeBase.TimeDeltaFrame;
 
 			transform.position = new Vector3(
-				transform.position.x + l_move,
+				transform.position.x - l_move,
 				transform.position.y,
 				transform.position.z
 			);
