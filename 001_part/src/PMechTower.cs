@@ -24,6 +24,7 @@ public class PMechTower : ReactionObjectBase
 				// 再生終了検出.
 				animation.Play( "break02" );
                 SetBreak();
+				breakWait		= false;
 			}
 		}
 	}
