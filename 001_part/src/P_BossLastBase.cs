@@ -180,7 +180,7 @@ public class P_BossLastBase : P_BossBase
 					)) 
 			{
 				// なければ（端にいたり、ダウンポイントにいる時はここに来る）通常落下にする
-				player.rigidbody.constraints |= RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ;
+				player.rigidbody.constraints &= ~RigidbodyConstraints.FreezePositionY;
 			}
 		}
 	}
