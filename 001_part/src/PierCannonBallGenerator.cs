@@ -59,8 +59,8 @@ public class PierCannonBallGenerator : CollideObjectBase {
 		
 		float rad1 = Mathf.Sqrt(tmpD) - tmpB /2.0f;
 		float rad2 = - Mathf.Sqrt(tmpD) - tmpB /2.0f;
-		float ang1 = Mathf.Abs(Mathf.Atan( rad1 ));
-		float ang2 = Mathf.Abs(Mathf.Atan( rad2 ));
+		float ang1 = Mathf.Atan( rad1 );
+		float ang2 = Mathf.Atan( rad2 );
 		
 		float ShotAngle = 0;
 		if( useBigAngle )
