@@ -29,8 +29,9 @@ public class Remover : GfMonoBehaviour ,ButtonInterface {
 		if(removeHandler != null) {
 			removeHandler(this);
 		}
-		// Remove fires the handler here and OnDestroy fires it again, so subscribers are called
-		// twice for one removal.
+		// Remove fires the handler here and clears it, so OnDestroy does not call subscribers
+		// a second time for one removal.
+		removeHandler = null;
 		Destroy(this.gameObject);
 	}
 
