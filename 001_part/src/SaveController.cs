@@ -259,8 +259,8 @@ public class SaveController : UIControl
         else if (GamePadControl.GetButtonDown(PAD_BUTTON.START))
         {
             var sd = GameSystem.instance.saveDataArray[saveSelector.focusIndex];
-            // Unlike SetInfoMessage, this does not null-check the slot entry.
-            if (sd.isSaved)
+            // Like SetInfoMessage, a null slot entry counts as an empty slot.
+            if (sd != null && sd.isSaved)
             {
                 uiBase.SetNextController(systemWindow);
             }
