@@ -101,8 +101,8 @@ public class SceneLoader  : GfMonoBehaviour {
 					else
 					{
 						bool flag = GameSystem.systemSaveData.IsEnableDLC(loadDlcName);
-						// DLC already in the list is deactivated instead of being reloaded.
-						GameSystem.globalData.dlcList[loadDlcName].SetDLCActive(false);
+						// DLC already in the list is set to its saved enabled state instead of being reloaded.
+						GameSystem.globalData.dlcList[loadDlcName].SetDLCActive(flag);
 						Debug.Log("[Loaded DLC]" + loadDlcName);
 						loadDLCIndex++;
 					}
