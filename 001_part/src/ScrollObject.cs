@@ -30,6 +30,7 @@ public class ScrollObject : GfMonoBehaviour {
 		loopObject = new GameObject[repeatNum];
 
 		//子の大きさをもとめる
+		bool hasBounds = false;
 		for(int i =0 ;i<transform.childCount;i++) {
 			Transform tran = transform.GetChild(i);
 			MeshFilter filter = tran.gameObject.GetComponent<MeshFilter>();
@@ -45,7 +46,12 @@ public class ScrollObject : GfMonoBehaviour {
 				meshBounds.extents = scaledEx;
 				meshBounds.center += tran.transform.position;
 
-				maxBouns.Encapsulate(meshBounds);
+				if(hasBounds) {
+					maxBouns.Encapsulate(meshBounds);
+				} else {
+					maxBouns = meshBounds;
+					hasBounds = true;
+				}
 			}
 		}
 
