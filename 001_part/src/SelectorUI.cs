@@ -138,7 +138,7 @@ public class SelectorUI : UIBase
             // Waits for the push animation before running the decided callbacks.
             if (selectableObjectList[focusIndex].isPushEnd())
             {
-                if (cursorObject && cursorObject.isEndDecideAnime)
+                if (cursorObject && !cursorObject.isEndDecideAnime)
                 {
                     break;
                 }
@@ -247,6 +247,7 @@ public class SelectorUI : UIBase
 
         if (isGetNext)
         {
+            focusIndex = oldFocusIndex;
             ForceRefreshCursorPos(next);
         }
         else

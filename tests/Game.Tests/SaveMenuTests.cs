@@ -156,6 +156,8 @@ public class SaveMenuTests : IDisposable
 		List<string> levels = BootTests.LevelsLoadedDuring(loaded => {
 			// The title scene's objects, as a level hook adds them.
 			UnityEngine.Object.Instantiate(Resources.Load("Scenes/Title"));
+			// The menu's cursor, with no decide animation.
+			GameObject.Find("menu").GetComponent<SelectorUI>().cursorObject = new GameObject("menuCursor").AddComponent<UICursor>();
 			Host.Run(180);
 			// Any key opens the menu; OK on Play opens the slots; Down and OK choose the second slot.
 			foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return }) {
