@@ -14,8 +14,8 @@ public class Spinner : GfMonoBehaviour {
 			HingeJoint hinge = transform.parent.parent.GetChild(i).GetComponent<HingeJoint>();
 			if(hinge)
 			{
-				// The motor targetVelocity is written into angularVelocity unconverted.
-				rigidbody.angularVelocity = new Vector3(0,0,hinge.motor.targetVelocity);
+				// The motor targetVelocity (degrees per second) is converted to radians per second for angularVelocity.
+				rigidbody.angularVelocity = new Vector3(0,0,hinge.motor.targetVelocity * Mathf.Deg2Rad);
 				break;
 			}
 		}
@@ -26,7 +26,7 @@ public class Spinner : GfMonoBehaviour {
 			HingeJoint hinge = transform.parent.GetChild(i).GetComponent<HingeJoint>();
 			if(hinge)
 			{
-				rigidbody.angularVelocity = new Vector3(0,0,hinge.motor.targetVelocity);
+				rigidbody.angularVelocity = new Vector3(0,0,hinge.motor.targetVelocity * Mathf.Deg2Rad);
 				break;
 			}
 		}
