@@ -580,10 +580,13 @@ public class StageSelectController : UIControl
 		}
 
 		float sabun = mainCamera.orthographicSize - min;
-		// When both modes share a size (FAR and ALL_STAGE_BOSS_ZONE_FAR are both 1300), diff is 0
-		// and the division yields Infinity or NaN; Mathf.Clamp01 turns NaN into 0 and Infinity
-		// into 1.
+		// When both modes share a size (FAR and ALL_STAGE_BOSS_ZONE_FAR are both 1300), diff is 0,
+		// so the ratio is taken as 0 at the near size and 1 at any larger size.
 		float diff = max - min; 
+		if( diff <= 0 )
+		{
+			return ( min > cameraSizeArray[ (int)CameraMode.CAMERA_MODE_NORMAL ] ) ? 1f : 0f;
+		}
 		return Mathf.Clamp01( sabun / diff );
 	}
 	
