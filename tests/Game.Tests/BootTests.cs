@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The boot (job 1): GameSetup from the boot scene of the start (stubs/Player) to the load of "Company_GF".</summary>
+/// <summary>The boot: GameSetup from the boot scene of the start (stubs/Player) to the load of "Company_GF".</summary>
 public class BootTests
 {
 	/// <summary>Builds the boot scene in a fresh world and runs frames until the first level has loaded and nothing is pending.</summary>

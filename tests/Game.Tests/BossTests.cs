@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The bosses (job 22): each boss starts as its scene holds it, and an entrance runs from its switch to the first attack, a defeat clears the stage.</summary>
+/// <summary>The bosses: each boss starts as its scene holds it, and an entrance runs from its switch to the first attack, a defeat clears the stage.</summary>
 public class BossTests
 {
 	/// <summary>

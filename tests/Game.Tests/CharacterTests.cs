@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The characters (jobs 17, 20 and 21): the player runs and jumps, an enemy's AI and death, damage.</summary>
+/// <summary>The characters: the player runs and jumps, an enemy's AI and death, damage.</summary>
 public class CharacterTests
 {
 	/// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Troopers and mechas with their shots (job 21): a mecha fires its shot from its own AI and the shot hurts the player.</summary>
+/// <summary>Troopers and mechas with their shots: a mecha fires its shot from its own AI and the shot hurts the player.</summary>
 public class EnemyTests
 {
 	/// <summary>A sentry gun as its scene holds it: animated body with its collider, the turning barrel with its muzzle, normal and broken models.</summary>

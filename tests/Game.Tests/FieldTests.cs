@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The stage intro (job 16) and the player's cannon (job 29).</summary>
+/// <summary>The stage intro and the player's cannon.</summary>
 public class FieldTests
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Checkpoints (job 16), the continue gauge (23), springs, seed gimmicks and gas pipes (27, 31) and sound effects (13), a gimmick's own among them, on the stand-in's animators and audio.</summary>
+/// <summary>Checkpoints, the continue gauge, springs, seed gimmicks and gas pipes and sound effects, a gimmick's own among them, on the stand-in's animators and audio.</summary>
 public class GimmickTests
 {
 	/// <summary>An inactive object with an Animator given the controller data (field, value pairs, as a prefab gives them) and the AnimatorScript that drives it.</summary>

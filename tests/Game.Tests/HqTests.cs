@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The HQ and its stage select (job 9), and the hint bar (job 12).</summary>
+/// <summary>The HQ and its stage select, and the hint bar.</summary>
 public class HqTests
 {
 	/// <summary>The HQ scene as its level would hold it: sound, the pad, the floor and the player, then the room with its camera (Scenes/ControlRoom).</summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shots (jobs 19 and 21): the player's water shot and an enemy's shot, driven by the frame loop.</summary>
+/// <summary>Shots: the player's water shot and an enemy's shot, driven by the frame loop.</summary>
 public class ShotTests
 {
 	/// <summary>A fresh world with what a stage holds for shots: MainMenu (the prefab table) and the sound control.</summary>

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Stage flow with the HUD (job 16), items (23), hostages (24), pinball (30) and the parallax layers (32).</summary>
+/// <summary>Stage flow with the HUD, items, hostages, pinball and the parallax layers.</summary>
 public class StageTests
 {
 	/// <summary>A stage in world 1 (three hostages) holding what <paramref name="scene"/> adds, run to play.</summary>
