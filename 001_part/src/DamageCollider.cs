@@ -18,7 +18,6 @@ public class DamageCollider : GfMonoBehaviour {
 	float delay = 10;
 	[SerializeField]
 	ButtonType switchType = ButtonType.NONE;
-	bool addDamage = false;
 	List<CharacterBase> damagedCharacters = new List<CharacterBase>();
 	[SerializeField]
 	CharacterBase.DAMAGE damage = CharacterBase.DAMAGE.M;
@@ -71,7 +70,6 @@ public class DamageCollider : GfMonoBehaviour {
 			cb.SetDamage(other.gameObject, damage,
 				Vector3.zero, CharacterBase.BODY_DIR.PRESSED,
 				CharacterBase.ATTACK_TYPE.NORMAL, false, false);
-			addDamage = true;
 		}
 		CheckSwitchTrigger(other);
 	}
