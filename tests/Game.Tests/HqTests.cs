@@ -67,6 +67,11 @@ public class HqTests
 		GameObject info = new GameObject( "InfoMessage" );
 		CharacterTests.Child( info, "InfoMessageBar" ).AddComponent<InfoMessageBar>();
 		info.AddComponent<InfoMessage>();
+		// A second copy that awakes, as another scene's, goes and leaves the first one showing the hints.
+		GameObject copy = new GameObject( "InfoMessage" );
+		CharacterTests.Child( copy, "InfoMessageBar" ).AddComponent<InfoMessageBar>();
+		copy.AddComponent<InfoMessage>();
+		Host.Step();
 		// Left bound to a pad stick in the key config: its hint shows the arrow image.
 		GameSystem.systemSaveData.inputInfo[ ( int )PAD_BUTTON_INDEX.B_LEFT ].inputType = InputType.AxisNegative;
 
