@@ -270,8 +270,6 @@ public class AnimatorScript : GfMonoBehaviour {
             int[] savedHashes = new int[animatorDataArray.Length];
             for ( int i = 0; i < animatorDataArray.Length; i++ ){
                 savedHashes[i] = animatorDataArray[i].lastNameHash;
-            }
-            for ( int i = 0; i < animatorDataArray.Length; i++ ){
                 // With restored data, each layer resumes its saved state at normalizedTime 1, that
                 // is, at the end of the clip.
                 if ( savedHashes[i] != -1 ){
