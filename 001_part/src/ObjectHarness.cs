@@ -72,24 +72,22 @@ public class ObjectHarness : GfMonoBehaviour
 	private void Update ()
 	{
 		if(this.allBreakRequest && CheckSwitch()) {
-			// The group triggers run inside the child loop, so they repeat once for each child;
-			// with no children no group is triggered.
 			foreach (Transform breakObj in this.transform) {
                 ReactionObjectBase reactionObject = ReactionObjectBase.GetReactionObjectBase(breakObj.gameObject);
                 if (reactionObject) {
                     reactionObject.TriggerEnter(ButtonType.FORCE);
                 }
-				SetTriggerGroup(this.breakObjectGroup0);
-				SetTriggerGroup(this.breakObjectGroup1);
-				SetTriggerGroup(this.breakObjectGroup2);
-				SetTriggerGroup(this.breakObjectGroup3);
-				SetTriggerGroup(this.breakObjectGroup4);
-				SetTriggerGroup(this.breakObjectGroup5);
-				SetTriggerGroup(this.breakObjectGroup6);
-				SetTriggerGroup(this.breakObjectGroup7);
-				SetTriggerGroup(this.breakObjectGroup8);
-				SetTriggerGroup(this.breakObjectGroup9);
 			}
+			SetTriggerGroup(this.breakObjectGroup0);
+			SetTriggerGroup(this.breakObjectGroup1);
+			SetTriggerGroup(this.breakObjectGroup2);
+			SetTriggerGroup(this.breakObjectGroup3);
+			SetTriggerGroup(this.breakObjectGroup4);
+			SetTriggerGroup(this.breakObjectGroup5);
+			SetTriggerGroup(this.breakObjectGroup6);
+			SetTriggerGroup(this.breakObjectGroup7);
+			SetTriggerGroup(this.breakObjectGroup8);
+			SetTriggerGroup(this.breakObjectGroup9);
 			
 			this.allBreakRequest= false;
 		}
