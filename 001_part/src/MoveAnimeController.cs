@@ -43,11 +43,10 @@ public class MoveAnimeController : GfMonoBehaviour {
        int count = 0;
        foreach (AnimationClip clip in clipList) { 
             if (clip) {   
-                // Clips are named by their index among the non-null entries; a null entry in the
-                // list shifts the names away from the indices used in Update.
+                // Clips are named by their list index, the index Update plays them by.
                 transformAnimeControler.AddClip (clip, count.ToString());
-                count++;
             }
+            count++;
         }
 
         if (stopAnime) {
