@@ -372,14 +372,12 @@ public class OptionMainList : SelectorUI
 	{
 		SystemSaveData systemSaveData = GameSystem.systemSaveData;
 		systemSaveData.keyTypeIndex++;
-		// SetKeyTypeInput runs before the wrap to 0..2, so it can see an out-of-range index of 3
-		// (or -1 on the left side).
-		systemSaveData.SetKeyTypeInput();
 		// Three key types, wrapping: 2 -> 3 -> 0.
 		if (systemSaveData.keyTypeIndex >= 3)
 		{
 			systemSaveData.keyTypeIndex = 0;
 		}
+		systemSaveData.SetKeyTypeInput();
 		keyTypeList.SetSelectIndex(systemSaveData.keyTypeIndex);
 		SetPadText(systemSaveData.keyTypeIndex);
 	}
@@ -388,12 +386,12 @@ public class OptionMainList : SelectorUI
 		
 		SystemSaveData systemSaveData = GameSystem.systemSaveData;
 		systemSaveData.keyTypeIndex--;
-		systemSaveData.SetKeyTypeInput();
 		// Wraps 0 -> -1 -> 2.
 		if (systemSaveData.keyTypeIndex < 0)
 		{
 			systemSaveData.keyTypeIndex = 2;
 		}
+		systemSaveData.SetKeyTypeInput();
 		keyTypeList.SetSelectIndex(systemSaveData.keyTypeIndex);
 		SetPadText(systemSaveData.keyTypeIndex);
 	}
