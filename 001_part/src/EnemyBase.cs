@@ -1526,7 +1526,7 @@ public class EnemyBase : CharacterBase
 			if (isAnimeEnd())
 			{
 				// ループ回数
-				if (isEndlessStunEnemy || ((--stunLoopCount) > 0 || CommandTable.commandToAnimeTable[(byte)characterId][(int)(Command.TABLE.STUN_LOOP)] == string.Empty))
+				if (isEndlessStunEnemy || ((--stunLoopCount) > 0 && CommandTable.commandToAnimeTable[(byte)characterId][(int)(Command.TABLE.STUN_LOOP)] != string.Empty))
 				{
 					SetAnimeByTable (Command.TABLE.STUN_LOOP);
 				}
