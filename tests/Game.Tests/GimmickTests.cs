@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Checkpoints, the continue gauge, springs, seed gimmicks and gas pipes and sound effects, a gimmick's own among them, on the stand-in's animators and audio.</summary>
+/// <summary>Checkpoints, the continue gauge, springs, seed gimmicks, gas pipes, breakable groups, movers and sound effects, a gimmick's own among them, on the stand-in's animators and audio.</summary>
 public class GimmickTests
 {
 	/// <summary>An inactive object with an Animator given the controller data (field, value pairs, as a prefab gives them) and the AnimatorScript that drives it.</summary>
@@ -119,6 +119,48 @@ public class GimmickTests
 		Host.Step();
 		Assert.Equal( "Rustle", grass.AudioSource.audioSource.clip.name );
 		Assert.True( grass.AudioSource.audioSource.isPlaying );
+		Assert.Empty( Host.Errors );
+	}
+
+	/// <summary>A breakable crate (with its broken model) in a group object of its own.</summary>
+	static ReactionObjectBase Crate( string group )
+	{
+		GameObject crate = CharacterTests.Child( new GameObject( group ), "Crate" );
+		CharacterTests.Child( crate, "break00" );
+		return crate.AddComponent<ReactionObjectBase>();
+	}
+
+	[Fact]
+	public void HarnessBreaksTheOtherGroupsOnceOneGroupIsBroken()
+	{
+		ReactionObjectBase first = null, second = null;
+		CharacterTests.Stage( () =>
+		{
+			first = Crate( "Group0" );
+			second = Crate( "Group1" );
+			ObjectHarness harness = new GameObject( "ObjectHarness" ).AddComponent<ObjectHarness>();
+			StageTests.Set( harness, "breakObjectGroup0", first.transform.parent.gameObject );
+			StageTests.Set( harness, "breakObjectGroup1", second.transform.parent.gameObject );
+		} );
+		first.TriggerEnter( ButtonType.FORCE );
+		Host.Run( 5 );
+		Assert.True( second.transform.FindChild( "break00" ).gameObject.activeSelf );
+		Assert.Empty( Host.Errors );
+	}
+
+	[Fact]
+	public void MoverPlaysEachClipOfItsListByItsPlace()
+	{
+		Host.Reset();
+		GameObject obj = new GameObject( "Mover" );
+		AnimationClip loop = new AnimationClip();
+		loop.wrapMode = WrapMode.Loop;
+		MoveAnimeController mover = obj.AddComponent<MoveAnimeController>();
+		StageTests.Set( mover, "clipList", new System.Collections.Generic.List<AnimationClip> { null, loop } );
+		StageTests.Set( mover, "platformGameObject", CharacterTests.Child( obj, "Platform" ) );
+		Host.Run( 180 );
+		// The second entry is the looping clip: it still plays after the placeholder second.
+		Assert.True( obj.GetComponent<Animation>().IsPlaying( "1" ) );
 		Assert.Empty( Host.Errors );
 	}
 
